@@ -1,0 +1,12 @@
+using System;
+
+namespace EUSStart
+{
+	public class FtpConnectonIsNullException:ApplicationException
+	{
+		public FtpConnectonIsNullException(string msg):base(msg)
+		{
+			
+		}
+	}
+}

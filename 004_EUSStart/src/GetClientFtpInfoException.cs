@@ -1,0 +1,11 @@
+using System;
+
+namespace EUSStart
+{
+	public class GetClientFtpInfoException:ApplicationException
+	{
+		public GetClientFtpInfoException(string msg):base(msg)
+		{
+		}
+	}
+}

@@ -1,0 +1,8 @@
+namespace EUSStart
+{
+	public interface IConfig
+	{
+		void UpdateConfig(ConfigInfo info);
+		ConfigInfo GetConfigInfo();
+	}
+}

@@ -1,0 +1,9 @@
+namespace EUSStart
+{
+	public interface ITransaction
+	{
+		void Commit();
+		void Rollback();
+
+	}
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace EUSStart
+{
+	public class UpdateFtpFileException:ApplicationException
+	{
+		public UpdateFtpFileException(string msg):base(msg)
+		{
+			
+		}
+	}
+}
