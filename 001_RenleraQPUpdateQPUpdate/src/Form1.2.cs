@@ -148,10 +148,7 @@ namespace Renlera.QP.Update.QPUpdate
 			toolTipIntroduce.SetToolTip(this.btnUpdateStart,"更新失败的文件继续更新");
 			toolTipIntroduce.SetToolTip(this.btnUpdateStop,"停止更新文件");
 			toolTipIntroduce.SetToolTip(this.btnUpdateComplete,"更新成功，退出程序");
-
-			// btnDownLoadQuit already has this tooltip above, so this call only sets the same text
-			// again.
-			toolTipIntroduce.SetToolTip(this.btnDownLoadQuit,"退出应用程序");
+			toolTipIntroduce.SetToolTip(this.btnUpdateQuit,"退出应用程序");
 		}
 
 		/*=====================================================================
@@ -200,9 +197,9 @@ namespace Renlera.QP.Update.QPUpdate
 			}
 			else
 			{				
-				// Tab 6 is the product choice page, as the button's tooltip says. The tab index
+				// Tab 1 is the product choice page, as the button's tooltip says. The tab index
 				// numbers are tied to the page order in tabControl1.
-				tabControl1.SelectedIndex=6;
+				tabControl1.SelectedIndex=1;
 				//系统和硬件设备界面
 				btnChooseNext.Enabled=true;
 				// The product choice is copied by index, so both combo boxes must list the
@@ -276,6 +273,8 @@ namespace Renlera.QP.Update.QPUpdate
 			UpdateDefinition.config.SystemInfos[UpdateDefinition.config.CurrentSystemIndex].BaseInfo.InstallPath=txtUpdatePath.Text;			
 			UpdateDefinition.config.SystemInfos[UpdateDefinition.config.CurrentSystemIndex].UpdateInfo.BackupPath=txtBackupPath.Text;
 			
+			UpdateDefinition.config.EuscInfo.BaseInfo.CachePath = txtTmpPath.Text;
+			UpdateDefinition.config.EuscInfo.BaseInfo.isClearCache = ckbClearFlag.Checked;
 			UpdateDefinition.config.EuscInfo.BaseInfo.ProxyServer = strTmpProxyServer;
 			UpdateDefinition.config.EuscInfo.BaseInfo.ProxyType= strTmpProxyType;
 
@@ -363,6 +362,7 @@ namespace Renlera.QP.Update.QPUpdate
 			// set settingChanged. It is cleared only after ShowInfoFromConfig, so switching
 			// products alone never counts as an unsaved edit.
 			UpdateDefinition.config.CurrentSystemIndex = cmbSetMajorSys.SelectedIndex;
+			indexOfChoosedProductToSet = cmbSetMajorSys.SelectedIndex;
 			ShowInfoFromConfig();
 			settingChanged = false;
 		}

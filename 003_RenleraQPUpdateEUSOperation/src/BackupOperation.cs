@@ -168,10 +168,10 @@ namespace Renlera.QP.Update.EUSOperation
             try
             {
                 string fullBase = Path.GetFullPath(baseDir);
-                if(!fullBase.EndsWith("\\"))
-                    fullBase = fullBase + "\\";
+                if(!fullBase.EndsWith(Path.DirectorySeparatorChar.ToString()))
+                    fullBase = fullBase + Path.DirectorySeparatorChar;
                 string fullPath = Path.GetFullPath(path);
-                if(!fullPath.EndsWith("\\") && string.Equals(fullPath + "\\", fullBase, StringComparison.OrdinalIgnoreCase))
+                if(!fullPath.EndsWith(Path.DirectorySeparatorChar.ToString()) && string.Equals(fullPath + Path.DirectorySeparatorChar, fullBase, StringComparison.OrdinalIgnoreCase))
                     return true;
                 return fullPath.StartsWith(fullBase, StringComparison.OrdinalIgnoreCase);
             }

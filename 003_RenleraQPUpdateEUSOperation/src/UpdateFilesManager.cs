@@ -282,7 +282,7 @@ namespace Renlera.QP.Update.EUSOperation
         private void DealUpdateStartOtherApplicationFailMessage(object param1, object param2)
         {
             MessageBox.Show(
-                "", 
+                (string)param1, 
                 "提示", 
                 MessageBoxButtons.OK, 
                 MessageBoxIcon.Information);

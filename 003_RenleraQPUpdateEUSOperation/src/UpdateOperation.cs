@@ -43,10 +43,10 @@ namespace Renlera.QP.Update.EUSOperation
         private static void EnsureInsideFolder(string folder, string path)
         {
             string fullFolder = Path.GetFullPath(folder);
-            if (!fullFolder.EndsWith("\\"))
-                fullFolder += "\\";
+            if (!fullFolder.EndsWith(Path.DirectorySeparatorChar.ToString()))
+                fullFolder += Path.DirectorySeparatorChar;
             string fullPath = Path.GetFullPath(path);
-            if (!fullPath.EndsWith("\\") && string.Equals(fullPath + "\\", fullFolder, StringComparison.OrdinalIgnoreCase))
+            if (!fullPath.EndsWith(Path.DirectorySeparatorChar.ToString()) && string.Equals(fullPath + Path.DirectorySeparatorChar, fullFolder, StringComparison.OrdinalIgnoreCase))
                 return;
             if (!fullPath.StartsWith(fullFolder, StringComparison.OrdinalIgnoreCase))
                 throw new IOException("文件路径超出目标目录：" + path);

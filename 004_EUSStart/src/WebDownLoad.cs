@@ -66,16 +66,17 @@ namespace EUSStart
 				Directory.CreateDirectory(localpath);
 				localpath		+=	fileName;
 				data	=	"OpType=0&FileID="+fileid+"&FileVer="+fileverion+"&MajorSysName=EUS";
-				HttpTransferFile.DownloadFile(url,data,localpath,ref errMsg);
+				if(HttpTransferFile.DownloadFile(url,data,localpath,ref errMsg)!=0)
+					throw new Exception("下载文件"+filepath+fileName+"时失败，错误信息为:"+errMsg);
 			}
 		}
 
 		private static bool IsInsideFolder(string baseDir,string path)
 		{
-			string basePath	=	Path.GetFullPath(baseDir);
-			if(!basePath.EndsWith("\\"))
-				basePath	+=	"\\";
-			string fullPath	=	Path.GetFullPath(path);
+			string basePath	=	Path.GetFullPath(baseDir.Replace('\\',Path.DirectorySeparatorChar));
+			if(!basePath.EndsWith(Path.DirectorySeparatorChar.ToString()))
+				basePath	+=	Path.DirectorySeparatorChar;
+			string fullPath	=	Path.GetFullPath(path.Replace('\\',Path.DirectorySeparatorChar));
 			return fullPath.StartsWith(basePath,StringComparison.OrdinalIgnoreCase);
 		}
 

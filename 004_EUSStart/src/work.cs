@@ -142,7 +142,7 @@ namespace EUSStart
 
 					lblInfo.Text="正在更新本地文件"+fileName+"，请稍等...";
 					//先判断下载文件库中是否存在该文件。
-					if(!File.Exists(filesr))
+					if(!File.Exists(Path.GetFullPath(filesr)))
 						throw new UpdateLocalFileException("更新本地文件时，发现已下载的文件："+filesr+"不存在，更新不能继续！");
 
 					FileInfo	src=new FileInfo(filesr);
@@ -166,10 +166,10 @@ namespace EUSStart
 
 		private static bool IsInsideFolder(string baseDir,string path)
 		{
-			string basePath	=	Path.GetFullPath(baseDir);
-			if(!basePath.EndsWith("\\"))
-				basePath	+=	"\\";
-			string fullPath	=	Path.GetFullPath(path);
+			string basePath	=	Path.GetFullPath(baseDir.Replace('\\',Path.DirectorySeparatorChar));
+			if(!basePath.EndsWith(Path.DirectorySeparatorChar.ToString()))
+				basePath	+=	Path.DirectorySeparatorChar;
+			string fullPath	=	Path.GetFullPath(path.Replace('\\',Path.DirectorySeparatorChar));
 			return fullPath.StartsWith(basePath,StringComparison.OrdinalIgnoreCase);
 		}
 

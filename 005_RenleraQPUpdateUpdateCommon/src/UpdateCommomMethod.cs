@@ -375,12 +375,10 @@ namespace Renlera.QP.Update.UpdateCommon
 				 throw new System.Exception("验证xml文件时，系统没有找到xsd文件：" + xsdPath + "。"); 
  
 			 XmlTextReader xmlReader =new XmlTextReader(xmlPath);  
-			 xmlReader.XmlResolver = null;
 			 XmlSchemaCollection schemaCollection =new XmlSchemaCollection();  
 			 // A null namespace takes the targetNamespace declared in the schema.
 			 schemaCollection.Add(null,xsdPath);   
 			 XmlValidatingReader vreader =new XmlValidatingReader(xmlReader);  
-			 vreader.XmlResolver = null;
 			 vreader.Schemas.Add(schemaCollection);  
 			 vreader.ValidationType =ValidationType.Schema; 
 			 vreader.ValidationEventHandler +=new ValidationEventHandler(vreader_ValidationEventHandler); 

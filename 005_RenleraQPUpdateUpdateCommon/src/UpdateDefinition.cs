@@ -226,7 +226,7 @@ namespace Renlera.QP.Update.UpdateCommon
 		//增加到客户端提示中
 		public static int UpdateAddNoticeMessage = EUS_MESSAGE_BASE + 41;
 		//增加到执行中
-		public static int UpdateAddExecuteMessage = EUS_MESSAGE_BASE + 41;   
+		public static int UpdateAddExecuteMessage = EUS_MESSAGE_BASE + 45;   
       //清除CACHE以前的数据
       public static int UpdateClearCacheMessage = EUS_MESSAGE_BASE + 42;
       //启动设置程序失败的消息

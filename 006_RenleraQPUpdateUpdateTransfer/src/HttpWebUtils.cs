@@ -96,9 +96,9 @@ namespace Renlera.QP.Update.UpdateTransfer
 
 				//			创建代理请求
 				WebProxy proxy = null;
-				if (UpdateDefinition.config.ProxyServer != "")
+				if (UpdateDefinition.config.EuscInfo.BaseInfo.ProxyServer != "")
 				{
-					proxy = new WebProxy(UpdateDefinition.config.ProxyServer, true);
+					proxy = new WebProxy(UpdateDefinition.config.EuscInfo.BaseInfo.ProxyServer, true);
 					aspxRequest.Proxy = proxy;
 				}
 

@@ -1,6 +1,6 @@
 using System;
 
-namespace Renlera.QP.Update.UpdateTransfer
+namespace Renlera.QP.Update.UpdateCommon
 {
     /// <summary>
     /// Numeric status codes grouped by source, each group in its own block of a thousand: file
