@@ -94,6 +94,12 @@ namespace Renlera.QP.Update.EUSOperation
 		/// <param name="param2">参数2</param>
 		public void deal(int msgType,object param1,object param2)
 		{
+			//界面控件只能在创建它们的线程中操作，工作线程发来的消息转到该线程处理
+			if(this.mainForm.InvokeRequired)
+			{
+				this.mainForm.Invoke(new MethodInvoker(delegate { this.deal(msgType,param1,param2); }));
+				return;
+			}
 			if(msgType==UpdateCommon.UpdateDefinition.CheckStartMessage)
 				this.DealCheckStartMessage(param1,param2);
 			

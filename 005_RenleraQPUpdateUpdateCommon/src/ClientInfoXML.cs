@@ -26,7 +26,7 @@ namespace Renlera.QP.Update.UpdateCommon
 		{
 			majorSysName		= string.Empty;
 			majorSysVersion		= string.Empty;
-			fileInfoList		= new DataTable();
+			fileInfoList		= new DataTable("FileInfo");
 
 			// Column order matters: row[0] is fileid, and FileInfo child j goes to column j+1. A
 			// file with more than eight children overwrites deploytype and updatetype, and one
