@@ -34,8 +34,15 @@ namespace EUSStart
 			//
 			//关闭Wirter
 			//
-			if(sw!=null)
-				sw.Close();
+			try
+			{
+				if(sw!=null)
+					sw.Close();
+			}
+			catch(ObjectDisposedException)
+			{
+				//进程结束时，文件流可能已先被终结
+			}
 		}
 
 	}
