@@ -11,6 +11,7 @@ namespace Renlera.QP.Update.Notice
 	public class EUSNotice : System.Windows.Forms.Form
 	{
 		private System.Windows.Forms.TextBox txtNotice;
+		private System.Windows.Forms.Button btnClose;
 
 		/// <summary>
 		/// 构造函数
@@ -31,9 +32,15 @@ namespace Renlera.QP.Update.Notice
 			txtNotice.Text = text.ToString();
 		}
 
+		private void btnClose_Click(object sender, System.EventArgs e)
+		{
+			this.Close();
+		}
+
 		private void InitializeComponent()
 		{
 			this.txtNotice = new System.Windows.Forms.TextBox();
+			this.btnClose = new System.Windows.Forms.Button();
 			this.SuspendLayout();
 			// 
 			// txtNotice
@@ -44,10 +51,20 @@ namespace Renlera.QP.Update.Notice
 			this.txtNotice.ReadOnly = true;
 			this.txtNotice.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
 			// 
+			// btnClose
+			// 
+			this.btnClose.Dock = System.Windows.Forms.DockStyle.Bottom;
+			this.btnClose.Name = "btnClose";
+			this.btnClose.Size = new System.Drawing.Size(520, 28);
+			this.btnClose.Text = "关闭";
+			this.btnClose.Click += new System.EventHandler(this.btnClose_Click);
+			// 
 			// EUSNotice
 			// 
+			this.CancelButton = this.btnClose;
 			this.ClientSize = new System.Drawing.Size(520, 400);
 			this.Controls.Add(this.txtNotice);
+			this.Controls.Add(this.btnClose);
 			this.Name = "EUSNotice";
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
 			this.Text = "通知";
