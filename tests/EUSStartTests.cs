@@ -46,7 +46,10 @@ namespace EUS.Tests
 			string app = InstalledEUS();
 			server.Publish("EUS", "1_2.0", Encoding.ASCII.GetBytes("x v2"));
 			server.Publish("EUS", "3_2.0", Encoding.ASCII.GetBytes("z v2"));
-			PublishEUS(TestEnv.FileEntry("3", "Z.dll", "2.0", ".\\", "", null, null));
+			server.Publish("EUS", "4_2.0", Encoding.ASCII.GetBytes("s v2"));
+			Directory.CreateDirectory(Path.Combine(app, "sub"));
+			File.WriteAllText(Path.Combine(app, "sub", "S.dll"), "s v1");
+			PublishEUS(TestEnv.FileEntry("3", "Z.dll", "2.0", ".\\", "", null, null) + TestEnv.FileEntry("4", "S.dll", "2.0", ".\\sub\\", "", null, null));
 
 			TestEnv.RunProgram("EUSStart.exe", "", app, null, 60);
 			for (int i = 0; i < 600 && !File.Exists(Path.Combine(app, "ran.txt")); i++)
@@ -56,6 +59,8 @@ namespace EUS.Tests
 			Assert.Equal("x v2", File.ReadAllText(Path.Combine(app, "X.dll")));
 			Assert.Equal("z v2", File.ReadAllText(Path.Combine(app, "Z.dll")));
 			Assert.Equal("y v1", File.ReadAllText(Path.Combine(app, "Y.dll")));
+			Assert.Equal("s v2", File.ReadAllText(Path.Combine(app, "sub", "S.dll")));
+			Assert.False(File.Exists(Path.Combine(app, "S.dll")));
 			Assert.Equal("x v1", File.ReadAllText(Path.Combine(app, "backup", "EUS", "1.0.0.0_to_2.0.0.0", "X.dll")));
 			string state = File.ReadAllText(Path.Combine(app, "appstartu.conf"));
 			Assert.Contains("<MajorSysVersion>2.0.0.0</MajorSysVersion>", state);

@@ -1,9 +1,11 @@
 using System.Data;
 using System.IO;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using Renlera.QP.Update.EUSOperation;
 using Renlera.QP.Update.UpdateCommon;
+using Renlera.QP.Update.UpdateTransfer;
 using Xunit;
 
 namespace EUS.Tests
@@ -62,15 +64,33 @@ namespace EUS.Tests
 		}
 
 		[Fact]
-		public void StoppedDownloadHaltsWithTheFileLeft()
+		public void StopDuringAFileHaltsItsTransfer()
 		{
-			Operation download = SimplyFactory.GetDownloadOperationObject(UpdateDefinition.config, FileList("9", "e.dll", "2.0", ".\\", "", "1"));
-			download.StopFlag = true;
-
-			MessageRecorder recorder = Run(download);
+			byte[] data = new byte[HttpTransferFileToken.FILE_BLOCK_SIZE * 40];
+			server.Publish("OPS", "9_2.0", data);
+			string cached = Path.Combine(cache, "9_2.0");
+			Operation download = SimplyFactory.GetDownloadOperationObject(UpdateDefinition.config, FileList("9", "e.dll", "2.0", ".\\", TestEnv.Crc(data), "1"));
+			Thread stopper = new Thread(delegate()
+			{
+				for (int i = 0; i < 30000 && !(File.Exists(cached) && new FileInfo(cached).Length >= HttpTransferFileToken.FILE_BLOCK_SIZE); i++)
+					Thread.Sleep(1);
+				download.StopFlag = true;
+			});
+			stopper.Start();
+			MessageRecorder recorder;
+			try
+			{
+				recorder = Run(download);
+				stopper.Join();
+			}
+			finally
+			{
+				UpdateDefinition.stopOperation = false;
+			}
 
 			Assert.Equal(0, recorder.Param1Of(UpdateDefinition.DownloadHaltMessage));
-			Assert.False(File.Exists(Path.Combine(cache, "9_2.0")));
+			Assert.DoesNotContain(UpdateDefinition.DownloadFinishMessage, recorder.Types);
+			Assert.True(new FileInfo(cached).Length < data.Length);
 		}
 
 		[Fact]

@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using Renlera.QP.Update.EUSOperation;
 using Renlera.QP.Update.Notice;
 using Renlera.QP.Update.QPUpdate;
 using Renlera.QP.Update.UpdateCommon;
@@ -32,6 +33,46 @@ namespace EUS.Tests
 		{
 			SetField(form, "exitFlag", true);
 			form.Dispose();
+		}
+
+		private static void Press(Form1 form, string handler)
+		{
+			typeof(Form1).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { null, EventArgs.Empty });
+		}
+
+		/// <summary>
+		/// Runs one start of the wizard on a thread of its own, as a new process would, answering
+		/// yes to each message box it opens; Application.Exit then ends only that thread's loop.
+		/// </summary>
+		private static void RunWizard(ThreadStart run)
+		{
+			Exception failure = null;
+			Thread thread = new Thread(delegate()
+			{
+				System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer();
+				answer.Interval = 100;
+				answer.Tick += delegate
+				{
+					foreach (Form box in new ArrayList(Application.OpenForms))
+						if (box.GetType().Name == "MessageBoxForm")
+							box.DialogResult = DialogResult.Yes;
+				};
+				answer.Start();
+				try
+				{
+					run();
+				}
+				catch (Exception e)
+				{
+					failure = e;
+				}
+				answer.Dispose();
+			});
+			thread.SetApartmentState(ApartmentState.STA);
+			thread.Start();
+			thread.Join();
+			if (failure != null)
+				throw new Exception("the wizard failed", failure);
 		}
 
 		private static string ProductHome(string system, out string product)
@@ -70,7 +111,7 @@ namespace EUS.Tests
 				((ComboBox)Field(form, "cmbSetMajorSys")).SelectedIndex = 0;
 				SetField(form, "hasSetting", true);
 
-				typeof(Form1).GetMethod("btnSetNext_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { null, EventArgs.Empty });
+				Press(form, "btnSetNext_Click");
 
 				Assert.Equal(1, pages.SelectedIndex);
 			}
@@ -181,6 +222,47 @@ namespace EUS.Tests
 
 			File.Delete(cache + "NewClientInfo");
 			Assert.False(UpdateCommomMethod.CheckMustExistFilesToContinue());
+		}
+
+		[Fact]
+		public void QuitAfterTheBackupResumesTheUpdateWithTheNewClientInfoLast()
+		{
+			string product = TestEnv.NewDir("demo"), cache = TestEnv.NewDir("cache");
+			TestEnv.WriteProduct(product, "DEMO", "5.0", "http://127.0.0.1:1", product + "\\backup\\",
+				TestEnv.FileEntry("1", "a.dll", "5.0", ".\\", "", null, null) + TestEnv.FileEntry("2", "blocker", "5.0", ".\\", "", null, null));
+			File.WriteAllText(Path.Combine(product, "blocker"), "blocker 5.0");
+			File.WriteAllText(Path.Combine(cache, "1_6.0"), "a 6.0");
+			File.WriteAllText(Path.Combine(cache, "2_6.0"), "blocker 6.0");
+			string published = Path.Combine(TestEnv.NewDir("clientinfo"), "DEMO.ClientInfo.xml");
+			File.WriteAllText(published, TestEnv.ClientInfo("DEMO", "6.0",
+				TestEnv.FileEntry("1", "a.dll", "6.0", ".\\", "", "2", "1") + TestEnv.FileEntry("2", "blocker", "6.0", ".\\", "", "2", "1")));
+			TestEnv.WriteHomeConfig(TestEnv.Home, TestEnv.EuscInfo(cache + "\\", "DEMO", product));
+
+			RunWizard(delegate()
+			{
+				Form1 form = new Form1(new string[0]);
+				UpdateDefinition.newXML = new ClientInfoXML(published);
+				UpdateDefinition.oldXML = new ClientInfoXML(Path.Combine(product, "DEMO.ClientInfo.xml"));
+				UpdateDefinition.updateFileList = UpdateDefinition.newXML.GetFileList(UpdateDefinition.newXML);
+				SetField(form, "leftBackupFileList", UpdateDefinition.updateFileList.Clone());
+				Press(form, "btnBackupQuit_Click");
+			});
+			EUSOperationState.isChoosedFlag = EUSOperationState.isUpdatedFlag = false;
+			RunWizard(delegate()
+			{
+				Form1 form = new Form1(new string[0]);
+				Press(form, "btnChooseNext_Click");
+				for (int i = 0; i < 600 && !EUSOperationState.isUpdatedFlag; i++)
+				{
+					Application.DoEvents();
+					Thread.Sleep(100);
+				}
+				Close(form);
+			});
+
+			Assert.Equal("a 6.0", File.ReadAllText(Path.Combine(product, "a.dll")));
+			Assert.Equal("blocker 6.0", File.ReadAllText(Path.Combine(product, "blocker")));
+			Assert.Equal("6.0", new ClientInfoXML(Path.Combine(product, "DEMO.ClientInfo.xml")).MajorSysVersion);
 		}
 
 		[Fact]

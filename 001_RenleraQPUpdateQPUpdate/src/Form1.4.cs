@@ -28,20 +28,7 @@ namespace Renlera.QP.Update.QPUpdate
 
                 //在更新列表末尾加入客户端清单文件
                 leftUpdateFileList = UpdateDefinition.updateFileList.Copy();
-                DataRow newRow = leftUpdateFileList.NewRow();
-                newRow["status"] = "";
-                newRow["fileid"] = "";
-                newRow["filename"] = UpdateDefinition.config.SystemInfos[UpdateDefinition.config.CurrentSystemIndex].SystemName + ".ClientInfo.xml";
-                newRow["filepath"] = ".\\";
-                newRow["fileversion"] = UpdateDefinition.newXML.MajorSysVersion;
-                newRow["filecrc"] = "";
-                newRow["cuscode"] = "";
-                newRow["readme"] = "";
-                newRow["compilever"] = "";
-                newRow["updatedate"] = "";
-                newRow["deploytype"] = "2";
-                newRow["updatetype"] = UpdateDefinition.UPDATE_TYPE;
-                leftUpdateFileList.Rows.Add(newRow);
+                AddClientInfoRow(leftUpdateFileList);
 
                 for (int i=0;i<leftUpdateFileList.Rows.Count;i++)
                     leftUpdateFileList.Rows[i][0] = "待更新...";
@@ -68,6 +55,27 @@ namespace Renlera.QP.Update.QPUpdate
             //当是续传文件时，直接跳转到更新文件页面
             else
                 this.tabControl1.SelectedIndex = 5;
+        }
+
+        /// <summary>
+        /// 在更新列表末尾加入客户端清单文件（新版本）
+        /// </summary>
+        private void AddClientInfoRow(DataTable fileList)
+        {
+            DataRow newRow = fileList.NewRow();
+            newRow["status"] = "";
+            newRow["fileid"] = "";
+            newRow["filename"] = UpdateDefinition.config.SystemInfos[UpdateDefinition.config.CurrentSystemIndex].SystemName + ".ClientInfo.xml";
+            newRow["filepath"] = ".\\";
+            newRow["fileversion"] = UpdateDefinition.newXML.MajorSysVersion;
+            newRow["filecrc"] = "";
+            newRow["cuscode"] = "";
+            newRow["readme"] = "";
+            newRow["compilever"] = "";
+            newRow["updatedate"] = "";
+            newRow["deploytype"] = "2";
+            newRow["updatetype"] = UpdateDefinition.UPDATE_TYPE;
+            fileList.Rows.Add(newRow);
         }
 
         /// <summary>
@@ -174,6 +182,7 @@ namespace Renlera.QP.Update.QPUpdate
                     {
                         DataSet tempWritedSet1 = new DataSet();
                         DataTable leftUpdateFileListTemp1 = UpdateDefinition.updateFileList.Copy();
+                        AddClientInfoRow(leftUpdateFileListTemp1);
                         tempWritedSet1.Tables.Add(leftUpdateFileListTemp1);
                         string filePath1 = UpdateDefinition.config.EuscInfo.BaseInfo.CachePath;
                         tempWritedSet1.WriteXml(filePath1 + "LeftUpdateFileList.xml");

@@ -95,6 +95,7 @@ namespace Renlera.QP.Update.EUSOperation
             set
             {
                 stopFlag = value;
+                UpdateDefinition.stopOperation = value;
             }
         }
     }

@@ -130,7 +130,7 @@ namespace EUSStart
 						localFilePath	=	localFilePath.Substring(1,localFilePath.Length-1);
 
 					filesr				=	"download\\"+localFilePath+fileName;
-					filedes				=	currdir+fileName;
+					filedes				=	currdir+localFilePath+fileName;
 
 					if(!configinfo.BackupPath.EndsWith("\\"))
 						configinfo.BackupPath		+=	"\\";
