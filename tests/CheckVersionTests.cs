@@ -1,3 +1,4 @@
+using System.Data;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
@@ -95,6 +96,41 @@ namespace EUS.Tests
 
 			Assert.Contains(UpdateDefinition.CheckNotNeedDownloadMessage, recorder.Types);
 			Assert.DoesNotContain(UpdateDefinition.CheckFillUpdateListMessage, recorder.Types);
+		}
+
+		[Fact]
+		public void VersionPartsCompareAsNumbers()
+		{
+			server.Publish("TEN", "TEN.ClientInfo.xml", Encoding.UTF8.GetBytes(TestEnv.ClientInfo("TEN", "10.0",
+				TestEnv.FileEntry("1", "a.dll", "1.10", ".\\", "", null, null) + TestEnv.FileEntry("2", "b.dll", "1.9", ".\\", "", null, null))));
+			string product = TestEnv.NewDir("product");
+			TestEnv.WriteProduct(product, "TEN", "9.0", server.Url, product + "\\",
+				TestEnv.FileEntry("1", "a.dll", "1.9", ".\\", "", null, null) + TestEnv.FileEntry("2", "b.dll", "1.10", ".\\", "", null, null));
+			TestEnv.LoadConfig(TestEnv.EuscInfo(TestEnv.NewDir("cache") + "\\", "TEN", product), null);
+
+			MessageRecorder recorder = new MessageRecorder();
+			Operation check = SimplyFactory.GetCheckOperationObject(UpdateDefinition.config, product, false);
+			check.AddControl(recorder);
+
+			check.Execute();
+
+			DataTable files = (DataTable)recorder.Param1Of(UpdateDefinition.CheckFillUpdateListMessage);
+			Assert.Equal(1, files.Rows.Count);
+			Assert.Equal("a.dll", files.Rows[0]["filename"]);
+		}
+
+		[Fact]
+		public void WindowsModeHandsThePathToTheWizardAsOneArgument()
+		{
+			string folder = TestEnv.NewDir("eus");
+			File.WriteAllBytes(Path.Combine(folder, "EUS.exe"), TestEnv.MarkerProgram());
+			string product = Path.Combine(TestEnv.NewDir("product"), "my product");
+
+			TestEnv.RunProgram("EUSCommand.exe", "\"/P:" + product + "\"", folder, folder, 30);
+			for (int i = 0; i < 300 && !File.Exists(Path.Combine(folder, "ran.txt")); i++)
+				System.Threading.Thread.Sleep(100);
+
+			Assert.Equal(product + "|False", File.ReadAllText(Path.Combine(folder, "ran.txt")));
 		}
 
 		[Fact]

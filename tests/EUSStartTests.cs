@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.IO;
 using System.Text;
 using System.Threading;
@@ -18,7 +19,7 @@ namespace EUS.Tests
 			this.server = server;
 		}
 
-		/// <summary>EUS 1.0.0.0 installed in a folder of its own, with X.dll and Y.dll.</summary>
+		/// <summary>EUS 9.0.0.0 installed in a folder of its own, with X.dll and Y.dll.</summary>
 		private string InstalledEUS()
 		{
 			string app = TestEnv.NewDir("eusstart");
@@ -29,22 +30,22 @@ namespace EUS.Tests
 			File.WriteAllBytes(Path.Combine(app, "EUS.exe"), TestEnv.MarkerProgram());
 			File.WriteAllText(Path.Combine(app, "X.dll"), "x v1");
 			File.WriteAllText(Path.Combine(app, "Y.dll"), "y v1");
-			File.WriteAllText(Path.Combine(app, "EUS.ClientInfo.xml"), TestEnv.ClientInfo("EUS", "1.0.0.0",
-				TestEnv.FileEntry("1", "X.dll", "1.0", ".\\", "", null, null) + TestEnv.FileEntry("2", "Y.dll", "1.0", ".\\", "", null, null)));
+			File.WriteAllText(Path.Combine(app, "EUS.ClientInfo.xml"), TestEnv.ClientInfo("EUS", "9.0.0.0",
+				TestEnv.FileEntry("1", "X.dll", "1.9", ".\\", "", null, null) + TestEnv.FileEntry("2", "Y.dll", "1.0", ".\\", "", null, null)));
 			return app;
 		}
 
 		private void PublishEUS(string files)
 		{
-			server.Publish("EUS", "EUS.ClientInfo.xml", Encoding.UTF8.GetBytes(TestEnv.ClientInfo("EUS", "2.0.0.0",
-				TestEnv.FileEntry("1", "X.dll", "2.0", ".\\", "", null, null) + TestEnv.FileEntry("2", "Y.dll", "1.0", ".\\", "", null, null) + files)));
+			server.Publish("EUS", "EUS.ClientInfo.xml", Encoding.UTF8.GetBytes(TestEnv.ClientInfo("EUS", "10.0.0.0",
+				TestEnv.FileEntry("1", "X.dll", "1.10", ".\\", "", null, null) + TestEnv.FileEntry("2", "Y.dll", "1.0", ".\\", "", null, null) + files)));
 		}
 
 		[Fact]
 		public void SelfUpdateSwapsTheFilesInAndRestarts()
 		{
 			string app = InstalledEUS();
-			server.Publish("EUS", "1_2.0", Encoding.ASCII.GetBytes("x v2"));
+			server.Publish("EUS", "1_1.10", Encoding.ASCII.GetBytes("x v2"));
 			server.Publish("EUS", "3_2.0", Encoding.ASCII.GetBytes("z v2"));
 			server.Publish("EUS", "4_2.0", Encoding.ASCII.GetBytes("s v2"));
 			Directory.CreateDirectory(Path.Combine(app, "sub"));
@@ -61,9 +62,9 @@ namespace EUS.Tests
 			Assert.Equal("y v1", File.ReadAllText(Path.Combine(app, "Y.dll")));
 			Assert.Equal("s v2", File.ReadAllText(Path.Combine(app, "sub", "S.dll")));
 			Assert.False(File.Exists(Path.Combine(app, "S.dll")));
-			Assert.Equal("x v1", File.ReadAllText(Path.Combine(app, "backup", "EUS", "1.0.0.0_to_2.0.0.0", "X.dll")));
+			Assert.Equal("x v1", File.ReadAllText(Path.Combine(app, "backup", "EUS", "1.0.0.0_to_10.0.0.0", "X.dll")));
 			string state = File.ReadAllText(Path.Combine(app, "appstartu.conf"));
-			Assert.Contains("<MajorSysVersion>2.0.0.0</MajorSysVersion>", state);
+			Assert.Contains("<MajorSysVersion>10.0.0.0</MajorSysVersion>", state);
 			Assert.Contains("<UpdateState>false</UpdateState>", state);
 		}
 
@@ -71,7 +72,7 @@ namespace EUS.Tests
 		public void FileTheServerLacksEndsTheUpdateWithTheLocalFilesAsBefore()
 		{
 			string app = InstalledEUS();
-			server.Publish("EUS", "1_2.0", Encoding.ASCII.GetBytes("x v2"));
+			server.Publish("EUS", "1_1.10", Encoding.ASCII.GetBytes("x v2"));
 			PublishEUS(TestEnv.FileEntry("9", "W.dll", "2.0", ".\\", "", null, null));
 			string oldDirectory = Environment.CurrentDirectory;
 			Environment.CurrentDirectory = app;
@@ -95,6 +96,48 @@ namespace EUS.Tests
 			Assert.Equal("x v1", File.ReadAllText(Path.Combine(app, "X.dll")));
 			Assert.False(File.Exists(Path.Combine(app, "W.dll")));
 			Assert.Contains("<UpdateState>false</UpdateState>", File.ReadAllText(Path.Combine(app, "appstartu.conf")));
+		}
+
+		[Fact]
+		public void FileThatCannotGoToTheBackupStopsTheUpdate()
+		{
+			string app = InstalledEUS();
+			Directory.CreateDirectory(Path.Combine(app, "download"));
+			File.WriteAllText(Path.Combine(app, "download", "X.dll"), "x v2");
+			Directory.CreateDirectory(Path.Combine(app, "backup"));
+			File.WriteAllText(Path.Combine(app, "backup", "X.dll"), "an earlier backup");
+			IFileUpdateTransaction update = WorkEnvFactory.NewLocalFileUpdateInstance();
+			update.BeginTrans();
+
+			Assert.ThrowsAny<Exception>(() =>
+				update.UpdateFile(Path.Combine(app, "download", "X.dll"), Path.Combine(app, "X.dll"), Path.Combine(app, "backup", "X.dll")));
+
+			Assert.Equal("x v1", File.ReadAllText(Path.Combine(app, "X.dll")));
+			Assert.Equal("an earlier backup", File.ReadAllText(Path.Combine(app, "backup", "X.dll")));
+		}
+
+		[Fact]
+		public void QueryReadsTheServersTableAndRefusesAReplyThatIsNone()
+		{
+			server.Publish("QUERY", "QUERY.ClientInfo.xml", Encoding.ASCII.GetBytes("no table"));
+			DataTable table;
+			string err = string.Empty;
+
+			Assert.Equal(0, LoadInitializeInfo.QueryByForm(server.Url, "query.aspx", "MajorSysName=QUERY", out table, ref err));
+			Assert.Equal("QUERY.ClientInfo.xml", table.Rows[0][0]);
+			Assert.NotEqual(0, HttpTransferDataTable.DownloadDataTable(server.Url + "/download.aspx",
+				"OpType=1&FileName=QUERY.ClientInfo.xml&MajorSysName=QUERY", out table, ref err));
+		}
+
+		[Fact]
+		public void BlockCutShortFailsTheDownload()
+		{
+			byte[] block = new byte[100];
+			new Random(5).NextBytes(block);
+			string err = string.Empty;
+
+			Assert.NotEqual(0, HttpTransferFile.DownloadFile(TestEnv.ServeBlocks(200, 100, new byte[50], block),
+				"OpType=0&FileID=1&FileVer=1.10&MajorSysName=EUS", TestEnv.NewDir("cut") + "\\X.dll", ref err));
 		}
 	}
 }

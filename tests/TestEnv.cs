@@ -5,6 +5,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using Microsoft.CSharp;
 using Renlera.QP.Update.EUSOperation;
 using Renlera.QP.Update.UpdateCommon;
@@ -88,7 +90,7 @@ namespace EUS.Tests
 			UpdateConfigManager.CreateUpdateCofigItem(productPath);
 		}
 
-		/// <summary>A small program that, when run, writes "ran.txt" beside itself.</summary>
+		/// <summary>A small program that, when run, writes its arguments, '|'-joined, to "ran.txt" beside itself.</summary>
 		public static byte[] MarkerProgram()
 		{
 			string exe = Path.Combine(NewDir("marker"), "mark.exe");
@@ -96,7 +98,7 @@ namespace EUS.Tests
 			options.GenerateExecutable = true;
 			options.OutputAssembly = exe;
 			CompilerResults result = new CSharpCodeProvider().CompileAssemblyFromSource(options,
-				"class M { static void Main() { System.IO.File.WriteAllText(System.AppDomain.CurrentDomain.BaseDirectory + \"ran.txt\", \"ran\"); } }");
+				"class M { static void Main(string[] a) { System.IO.File.WriteAllText(System.AppDomain.CurrentDomain.BaseDirectory + \"ran.txt\", string.Join(\"|\", a)); } }");
 			Assert.False(result.Errors.HasErrors);
 			return File.ReadAllBytes(exe);
 		}
@@ -112,9 +114,12 @@ namespace EUS.Tests
 			if (home != null) info.EnvironmentVariables["QPUpdate_Home"] = home;
 			using (Process p = Process.Start(info))
 			{
-				string output = p.StandardOutput.ReadToEnd();
-				Assert.True(p.WaitForExit(timeoutSeconds * 1000), exe + " did not end");
-				return output;
+				System.Threading.Tasks.Task<string> output = p.StandardOutput.ReadToEndAsync();
+				bool ended = p.WaitForExit(timeoutSeconds * 1000);
+				if (!ended)
+					p.Kill();
+				Assert.True(ended, exe + " did not end");
+				return output.Result;
 			}
 		}
 
@@ -125,6 +130,39 @@ namespace EUS.Tests
 			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
 			listener.Stop();
 			return port;
+		}
+
+		/// <summary>
+		/// Answers the download requests in turn, as the server half does: a 256-byte head for a
+		/// file of totalLength, then the block. A block shorter than blockLength breaks the
+		/// connection off after it. Returns the page's URL.
+		/// </summary>
+		public static string ServeBlocks(long totalLength, int blockLength, params byte[][] blocks)
+		{
+			string prefix = "http://127.0.0.1:" + FreePort() + "/";
+			HttpListener listener = new HttpListener();
+			listener.Prefixes.Add(prefix);
+			listener.Start();
+			Thread serve = new Thread(delegate()
+			{
+				for (int k = 0; k < blocks.Length; k++)
+				{
+					HttpListenerContext context = listener.GetContext();
+					context.Request.InputStream.CopyTo(Stream.Null);
+					byte[] head = Encoding.ASCII.GetBytes(("File_Total_Length=" + totalLength + "&File_Block_Sequence_Number=" + k +
+						"&File_End_Token=" + (k == blocks.Length - 1 ? 0 : 1)).PadRight(256));
+					context.Response.ContentLength64 = head.Length + blockLength;
+					context.Response.OutputStream.Write(head, 0, head.Length);
+					context.Response.OutputStream.Write(blocks[k], 0, blocks[k].Length);
+					if (blocks[k].Length < blockLength)
+						context.Response.Abort();
+					else
+						context.Response.Close();
+				}
+			});
+			serve.IsBackground = true;
+			serve.Start();
+			return prefix + "download.aspx";
 		}
 	}
 

@@ -1,6 +1,10 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Reflection;
+using System.Text;
+using System.Web;
+using System.Web.Hosting;
 using Renlera.QP.Update.UpdateCommon;
 using Renlera.QP.Update.UpdateTransfer;
 using Xunit;
@@ -60,6 +64,100 @@ namespace EUS.Tests
 				new UpdateTransferManager().GetRemoteFile(server.Url, "query.aspx", "MajorSysName=NOSUCH", out table, ref err));
 
 			Assert.Equal("服务器端错误，请稍候再试", e.Message);
+		}
+
+		[Fact]
+		public void TransferCutShortIsAnError()
+		{
+			byte[] block = new byte[100];
+			new Random(3).NextBytes(block);
+			string url = TestEnv.ServeBlocks(200, 100, new byte[50], block);
+			string err = string.Empty;
+			byte[] read = null;
+
+			Assert.NotEqual(0, HttpTransferFile.DownloadFile(url, "OpType=3&FileID=6&FileVer=1.0&MajorSysName=CUT&CusCode=",
+				TestEnv.NewDir("cut") + "\\6_1.0", ref err));
+			Assert.NotEqual(0, HttpWebUtils.ReadStream(new MemoryStream(new byte[3]), 10, ref read));
+		}
+
+		/// <summary>A request posted to the server half with the given body.</summary>
+		private class PostedRequest : SimpleWorkerRequest
+		{
+			private byte[] body;
+
+			public PostedRequest(byte[] body) : base("query.aspx", "", TextWriter.Null)
+			{
+				this.body = body;
+			}
+
+			public override string GetHttpVerbName()
+			{
+				return "POST";
+			}
+
+			public override string GetKnownRequestHeader(int index)
+			{
+				return index == HeaderContentLength ? body.Length.ToString() : null;
+			}
+
+			public override byte[] GetPreloadedEntityBody()
+			{
+				return body;
+			}
+
+			public override bool IsEntireEntityBodyIsPreloaded()
+			{
+				return true;
+			}
+		}
+
+		[Fact]
+		public void TableSentAsXmlIsReadAndAnythingElseIsAnError()
+		{
+			DataTable sent = new DataTable("Files");
+			sent.Columns.Add("FileName", typeof(string));
+			sent.Rows.Add("a.dll");
+			MemoryStream xml = new MemoryStream();
+			sent.WriteXml(xml, XmlWriteMode.WriteSchema);
+			DataTable table;
+			string err = string.Empty;
+
+			Assert.Equal(0, HttpTransferDataTable.GetDataTableFromRequest(new HttpContext(new PostedRequest(xml.ToArray())).Request, out table, ref err));
+			Assert.Equal("a.dll", table.Rows[0][0]);
+			Assert.NotEqual(0, HttpTransferDataTable.GetDataTableFromRequest(new HttpContext(new PostedRequest(Encoding.ASCII.GetBytes("no table"))).Request, out table, ref err));
+
+			server.Publish("NOTABLE", "NOTABLE.ClientInfo.xml", Encoding.ASCII.GetBytes("no table"));
+			Assert.NotEqual(0, HttpTransferDataTable.DownloadDataTable(server.Url + "/download.aspx",
+				"OpType=1&FileName=NOTABLE.ClientInfo.xml&MajorSysName=NOTABLE", out table, ref err));
+		}
+
+		[Fact]
+		public void LoggingAFailedQueryNeitherThrowsNorOverwritesTheLoggerConfig()
+		{
+			FieldInfo configName = typeof(Logger).GetField("configName", BindingFlags.Static | BindingFlags.NonPublic);
+			FieldInfo hasLoadDoc = typeof(Logger).GetField("hasLoadDoc", BindingFlags.Static | BindingFlags.NonPublic);
+			string shipped = (string)configName.GetValue(null);
+			string edited = Path.Combine(TestEnv.NewDir("logger"), "LoggerConfig.xml");
+			File.WriteAllText(edited, "<log><ShowLevel>Error</ShowLevel>");
+			string noServer = "http://127.0.0.1:" + TestEnv.FreePort();
+			DataTable table;
+			string err = string.Empty;
+			try
+			{
+				foreach (string config in new string[] { edited, Path.Combine(TestEnv.NewDir("logger"), "nofolder", "LoggerConfig.xml") })
+				{
+					configName.SetValue(null, config);
+					hasLoadDoc.SetValue(null, false);
+					Exception e = Assert.Throws<Exception>(() => new UpdateTransferManager().GetRemoteFile(noServer, "query.aspx", "", out table, ref err));
+					Assert.Equal("无法从服务器端读取数据，请检查Web地址是否配置正确！", e.Message);
+				}
+			}
+			finally
+			{
+				configName.SetValue(null, shipped);
+				hasLoadDoc.SetValue(null, false);
+			}
+			Assert.Equal("<log><ShowLevel>Error</ShowLevel>", File.ReadAllText(edited));
 		}
 
 		[Fact]

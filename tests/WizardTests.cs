@@ -41,10 +41,11 @@ namespace EUS.Tests
 		}
 
 		/// <summary>
-		/// Runs one start of the wizard on a thread of its own, as a new process would, answering
-		/// yes to each message box it opens; Application.Exit then ends only that thread's loop.
+		/// Runs one start of the wizard on a thread of its own, as a new process would, giving
+		/// the answer to each message box it opens; Application.Exit then ends only that thread's
+		/// loop.
 		/// </summary>
-		private static void RunWizard(ThreadStart run)
+		private static void RunWizard(DialogResult answerWith, ThreadStart run)
 		{
 			Exception failure = null;
 			Thread thread = new Thread(delegate()
@@ -55,7 +56,7 @@ namespace EUS.Tests
 				{
 					foreach (Form box in new ArrayList(Application.OpenForms))
 						if (box.GetType().Name == "MessageBoxForm")
-							box.DialogResult = DialogResult.Yes;
+							box.DialogResult = answerWith;
 				};
 				answer.Start();
 				try
@@ -125,16 +126,16 @@ namespace EUS.Tests
 		public void OldConfigIsConvertedAtStart()
 		{
 			string home = TestEnv.NewDir("oldhome");
-			string product = TestEnv.NewDir("oldproduct") + "\\";
+			string product = TestEnv.NewDir("oldproduct") + "\\", unlisted = TestEnv.NewDir("unlisted") + "\\";
 			TestEnv.WriteHomeConfig(home, File.ReadAllText(Path.Combine(TestEnv.OutDir, "config", "EUSCInfo.xml")));
 			File.WriteAllText(Path.Combine(home, "old.jpg"), "icon");
 			File.WriteAllText(Path.Combine(home, "config", "Data.xml"),
 				"<Data><MajorSys><Name>OLD</Name><Text>旧产品</Text><Readme>旧格式的产品</Readme><Icon>old.jpg</Icon></MajorSys></Data>");
-			File.WriteAllText(Path.Combine(home, "config", "config.xml"),
-				"<QPUpdate><MajorSysList><MajorSys name=\"OLD\"><CurVersion>1.5</CurVersion><UpdateDate /><WebAddress>http://127.0.0.1:1</WebAddress>" +
+			string oldSystem = "<MajorSys name=\"OLD\"><CurVersion>1.5</CurVersion><UpdateDate /><WebAddress>http://127.0.0.1:1</WebAddress>" +
 				"<ClearFlag>Y</ClearFlag><Path><LocalUpdate>" + product + "</LocalUpdate><Tmp>" + product + "tmp\\</Tmp><Backup>" + product + "bak\\</Backup></Path>" +
-				"<Status><step /><para><fileid /><filever /><filename /><majorSysVersion /></para></Status><ProxyType>3</ProxyType><ProxyServer /></MajorSys>" +
-				"</MajorSysList><LastErrorObject><Name>OLD</Name></LastErrorObject></QPUpdate>");
+				"<Status><step /><para><fileid /><filever /><filename /><majorSysVersion /></para></Status><ProxyType>3</ProxyType><ProxyServer /></MajorSys>";
+			File.WriteAllText(Path.Combine(home, "config", "config.xml"), "<QPUpdate><MajorSysList>" + oldSystem +
+				oldSystem.Replace("OLD", "UNLISTED").Replace(product, unlisted) + "</MajorSysList><LastErrorObject><Name>OLD</Name></LastErrorObject></QPUpdate>");
 			ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(TestEnv.OutDir, "EUS.exe") + "\"");
 			info.UseShellExecute = false;
 			info.WorkingDirectory = home;
@@ -157,6 +158,12 @@ namespace EUS.Tests
 			Assert.Equal("旧产品", converted.BaseInfo.Text);
 			Assert.Equal("1.5", converted.UpdateInfo.CurrentVersion);
 			Assert.Contains("<System name=\"OLD\">", File.ReadAllText(Path.Combine(home, "config", "EUSCInfo.xml")));
+			Assert.Contains("<System name=\"UNLISTED\">", File.ReadAllText(Path.Combine(home, "config", "EUSCInfo.xml")));
+			Assert.Equal("1.5", OldConfig2NewConfig.GetSystemInfosInstance(unlisted.TrimEnd('\\')).UpdateInfo.CurrentVersion);
+			TestEnv.WriteHomeConfig(TestEnv.Home, File.ReadAllText(Path.Combine(home, "config", "EUSCInfo.xml")));
+			Form1 form = new Form1(new string[0]);
+			Assert.Equal("UNLISTED", ((ComboBox)Field(form, "cmbChooseMajorSys")).Items[1]);
+			Close(form);
 		}
 
 		[Fact]
@@ -178,6 +185,88 @@ namespace EUS.Tests
 			Assert.Equal(cache, UpdateDefinition.config.EuscInfo.BaseInfo.CachePath);
 			Assert.True(UpdateDefinition.config.EuscInfo.BaseInfo.isClearCache);
 			Assert.Equal("http://127.0.0.1:3128", UpdateDefinition.config.EuscInfo.BaseInfo.ProxyServer);
+		}
+
+		[Fact]
+		public void SaveButtonKeepsTheTempFolderAndTheClearFlag()
+		{
+			string product;
+			TestEnv.WriteHomeConfig(TestEnv.Home, ProductHome("TEMP", out product));
+			string cache = TestEnv.NewDir("newcache") + "\\";
+
+			RunWizard(DialogResult.Yes, delegate()
+			{
+				Form1 form = new Form1(new string[0]);
+				((TabControl)Field(form, "tabControl1")).SelectedIndex = 0;
+				((ComboBox)Field(form, "cmbSetMajorSys")).SelectedIndex = 0;
+				((TextBox)Field(form, "txtTmpPath")).Text = cache;
+				((CheckBox)Field(form, "ckbClearFlag")).Checked = true;
+				Press(form, "btnSetting_Click");
+				Close(form);
+			});
+
+			UpdateConfigManager.CreateUpdateCofigItem(null);
+			Assert.Equal(cache, UpdateDefinition.config.EuscInfo.BaseInfo.CachePath);
+			Assert.True(UpdateDefinition.config.EuscInfo.BaseInfo.isClearCache);
+		}
+
+		[Fact]
+		public void RefusedQuitKeepsTheWizardOpen()
+		{
+			string product;
+			TestEnv.WriteHomeConfig(TestEnv.Home, ProductHome("STAY", out product));
+			bool closed = false, openAfterwards = false;
+
+			RunWizard(DialogResult.No, delegate()
+			{
+				Form1 form = new Form1(new string[0]);
+				form.FormClosed += delegate { closed = true; };
+				System.Windows.Forms.Timer steps = new System.Windows.Forms.Timer();
+				steps.Interval = 300;
+				int step = 0;
+				steps.Tick += delegate
+				{
+					if (step++ == 0)
+						form.Close();
+					else
+					{
+						steps.Stop();
+						openAfterwards = form.Visible && !form.IsDisposed;
+						Close(form);
+					}
+				};
+				steps.Start();
+				Application.Run(form);
+			});
+
+			Assert.False(closed);
+			Assert.True(openAfterwards);
+		}
+
+		[Fact]
+		public void UpdateQuitWithNoFileLeftSavesTheResumeState()
+		{
+			string product;
+			TestEnv.WriteHomeConfig(TestEnv.Home, ProductHome("DONE", out product));
+			string clientInfo = Path.Combine(TestEnv.NewDir("clientinfo"), "DONE.ClientInfo.xml");
+			File.WriteAllText(clientInfo, TestEnv.ClientInfo("DONE", "2.0", TestEnv.FileEntry("1", "a.dll", "2.0", ".\\", "", null, null)));
+
+			RunWizard(DialogResult.Yes, delegate()
+			{
+				Form1 form = new Form1(new string[0]);
+				UpdateDefinition.newXML = new ClientInfoXML(clientInfo);
+				UpdateDefinition.oldXML = null;
+				UpdateDefinition.updateFileList = UpdateDefinition.newXML.GetFileList(UpdateDefinition.newXML);
+				DataTable left = UpdateDefinition.updateFileList.Copy();
+				left.AcceptChanges();
+				left.Rows[0].Delete();
+				SetField(form, "leftUpdateFileList", left);
+				Press(form, "btnUpdateQuit_Click");
+			});
+
+			UpdateConfigManager.CreateUpdateCofigItem(null);
+			Assert.Equal(UpdateDefinition.UpdateFilesError, UpdateDefinition.config.EuscInfo.ErrorInfo[0].Status);
+			Assert.True(string.IsNullOrEmpty(UpdateDefinition.config.EuscInfo.ErrorInfo[0].Params.FileName));
 		}
 
 		[Fact]
@@ -238,7 +327,7 @@ namespace EUS.Tests
 				TestEnv.FileEntry("1", "a.dll", "6.0", ".\\", "", "2", "1") + TestEnv.FileEntry("2", "blocker", "6.0", ".\\", "", "2", "1")));
 			TestEnv.WriteHomeConfig(TestEnv.Home, TestEnv.EuscInfo(cache + "\\", "DEMO", product));
 
-			RunWizard(delegate()
+			RunWizard(DialogResult.Yes, delegate()
 			{
 				Form1 form = new Form1(new string[0]);
 				UpdateDefinition.newXML = new ClientInfoXML(published);
@@ -248,7 +337,7 @@ namespace EUS.Tests
 				Press(form, "btnBackupQuit_Click");
 			});
 			EUSOperationState.isChoosedFlag = EUSOperationState.isUpdatedFlag = false;
-			RunWizard(delegate()
+			RunWizard(DialogResult.Yes, delegate()
 			{
 				Form1 form = new Form1(new string[0]);
 				Press(form, "btnChooseNext_Click");

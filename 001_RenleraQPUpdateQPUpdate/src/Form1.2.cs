@@ -52,6 +52,8 @@ namespace Renlera.QP.Update.QPUpdate
 				mess += "\n错误信息为：" + ex.Message;
 				MessageBox.Show(mess,"错误",System.Windows.Forms.MessageBoxButtons.OK,System.Windows.Forms.MessageBoxIcon.Error);
 			}
+			// The mutex is held until the wizard ends, so it must not be collected before then.
+			GC.KeepAlive(m);
 		}
 		#region 与窗体相关的函数
 		/*=====================================================================

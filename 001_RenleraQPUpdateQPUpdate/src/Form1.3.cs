@@ -124,6 +124,8 @@ namespace Renlera.QP.Update.QPUpdate
 				string picPath = UpdateDefinition.config.SystemInfos[UpdateDefinition.config.CurrentSystemIndex].BaseInfo.InstallPath +
 					UpdateDefinition.config.SystemInfos[UpdateDefinition.config.CurrentSystemIndex].BaseInfo.IconPath;
 				Image img = Image.FromFile(picPath);
+				if (this.picForMajorSys.Image != null)
+					this.picForMajorSys.Image.Dispose();
 				this.picForMajorSys.Image = img;
 			}
 			catch(Exception ex)

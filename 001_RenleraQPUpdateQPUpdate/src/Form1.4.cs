@@ -457,9 +457,9 @@ namespace Renlera.QP.Update.QPUpdate
                     if (UpdateDefinition.config.EuscInfo.ErrorInfo[i].SystemName == UpdateDefinition.config.SystemInfos[UpdateDefinition.config.CurrentSystemIndex].SystemName)
                     {
                         UpdateDefinition.config.EuscInfo.ErrorInfo[i].Status = UpdateDefinition.UpdateFilesError;
-                        UpdateDefinition.config.EuscInfo.ErrorInfo[i].Params.FileId = currentRow[1].ToString();
-                        UpdateDefinition.config.EuscInfo.ErrorInfo[i].Params.FileName = currentRow[2].ToString();
-                        UpdateDefinition.config.EuscInfo.ErrorInfo[i].Params.FileVersion = currentRow[4].ToString();
+                        UpdateDefinition.config.EuscInfo.ErrorInfo[i].Params.FileId = currentRow == null ? string.Empty : currentRow[1].ToString();
+                        UpdateDefinition.config.EuscInfo.ErrorInfo[i].Params.FileName = currentRow == null ? string.Empty : currentRow[2].ToString();
+                        UpdateDefinition.config.EuscInfo.ErrorInfo[i].Params.FileVersion = currentRow == null ? string.Empty : currentRow[4].ToString();
                         if (UpdateDefinition.oldXML == null)
                             UpdateDefinition.config.EuscInfo.ErrorInfo[i].Params.MajorSysVersion = "1.0.0.0";
                         else

@@ -261,7 +261,7 @@ namespace Renlera.QP.Update.QPUpdate
 					cmbChooseMajorSys.SelectedIndex = UpdateDefinition.config.CurrentSystemIndex;
 			}
 
-            // Set last so that Dispose applies the close checks only to a fully built form.
+            // Set last so that OnFormClosing applies the close checks only to a fully built form.
             startState = true;
 		}
 
@@ -278,17 +278,19 @@ namespace Renlera.QP.Update.QPUpdate
 
         /// <summary>
         /// Closing the form runs through here, so each wizard page first gets the chance to confirm
-        /// or refuse the exit through its own quit handler. Returning early skips base.Dispose and
-        /// components.Dispose, which leaves the form alive; this is how a close in the middle of a
-        /// step is blocked.
+        /// or refuse the exit through its own quit handler. Returning early leaves the close
+        /// cancelled, so the window stays open; this is how a close in the middle of a step is
+        /// blocked.
         /// </summary>
-        protected override void Dispose(bool disposing)
+        protected override void OnFormClosing(FormClosingEventArgs e)
         {
+            base.OnFormClosing(e);
             // startState is set only at the end of the constructor, so a failure during
-            // construction still disposes normally. Once exitFlag is set, later calls skip the
-            // checks and dispose at once.
+            // construction still closes normally. Once exitFlag is set, later calls skip the
+            // checks and close at once.
             if (!exitFlag && startState)
             {
+                e.Cancel = true;
                 if (tabControl1.SelectedIndex == 0)
                 {
                     // The quit handlers are called with null sender and args, so they must not use
@@ -336,7 +338,7 @@ namespace Renlera.QP.Update.QPUpdate
                 else if (tabControl1.SelectedIndex == 5)
                 {
                     // Once the update has finished, closing goes through the completion handler.
-                    // Its result is not checked, so the form always disposes on this path.
+                    // Its result is not checked, so the form always closes on this path.
                     if (btnUpdateComplete.Enabled)
                     {
                         btnUpdateComplete_Click(null, null);
@@ -353,9 +355,15 @@ namespace Renlera.QP.Update.QPUpdate
                             return;
                     }
                 }
+                e.Cancel = false;
             }
+        }
 
-            // The close checks above run even when disposing is false, as on the finalizer path.
+        /// <summary>
+        /// 清理所有正在使用的资源。
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
             if (disposing)
             {
                 if (components != null)

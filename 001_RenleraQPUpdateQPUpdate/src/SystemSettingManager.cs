@@ -87,6 +87,7 @@ namespace Renlera.QP.Update.QPUpdate
 			}
 			catch (Exception exc)
 			{
+				throw;
 			}
 		}
 

@@ -46,9 +46,10 @@ namespace Renlera.QP.Update.EUSCommand
 					}
 					else
 					{
-						// The product path and the flag reach EUS.exe as two space-separated
-						// arguments. Without a path, only the flag is passed.
-						Process.Start("EUS.exe",productPath+" "+Convert.ToString(downloadAllFlag));
+						// The product path and the flag reach EUS.exe as two arguments; the path is
+						// quoted, with any trailing backslashes doubled so that they do not escape
+						// the closing quote. Without a path, only the flag is passed.
+						Process.Start("EUS.exe","\""+productPath+new string('\\',productPath.Length-productPath.TrimEnd('\\').Length)+"\" "+Convert.ToString(downloadAllFlag));
 					}
 					return;
 				}

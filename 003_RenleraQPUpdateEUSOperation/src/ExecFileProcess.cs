@@ -19,7 +19,8 @@ namespace Renlera.QP.Update.EUSOperation
 			process.StartInfo.FileName=execfile;
 			process.StartInfo.UseShellExecute=false;
 			process.Start();
-			process.WaitForExit();			
+			process.WaitForExit();
+			process.Close();
 		}
 	}
 }

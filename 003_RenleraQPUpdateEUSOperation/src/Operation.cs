@@ -74,7 +74,7 @@ namespace Renlera.QP.Update.EUSOperation
                         pc = decimal.Round(((decimal)param2)*100,2);
                         Console.Write(""+(pc+"%").PadLeft(6));
                     }
-                    else  if(msgType==UpdateDefinition.BackupFinishMessage)
+                    else  if(msgType==UpdateDefinition.UpdateFinishMessage)
                     {
                         Console.WriteLine();
                     }

@@ -72,8 +72,22 @@ namespace EUSStart
 			curver	=	this.MajorSysVersion;
 			oldver	=	oldClientInfoXML.MajorSysVersion;
 			//如果curver与olde相同，则返回0；如果curver大于olde,则返回1，如果curver小于olde，则返回-1
-			ret		=	curver.CompareTo(oldver);
+			ret		=	CompareVersion(curver,oldver);
 			return ret;
+		}
+		//按“.”分段比较版本号：两段都是数字时按数值比较（1.10大于1.9），否则按文本比较；前面各段相同时，段数多的版本大。
+		private static int CompareVersion(string version1,string version2)
+		{
+			string[] parts1	=	version1.Split('.');
+			string[] parts2	=	version2.Split('.');
+			for(int i=0;i<parts1.Length && i<parts2.Length;i++)
+			{
+				long number1,number2;
+				int r	=	long.TryParse(parts1[i],out number1) && long.TryParse(parts2[i],out number2) ? number1.CompareTo(number2) : parts1[i].CompareTo(parts2[i]);
+				if(r!=0)
+					return r;
+			}
+			return parts1.Length.CompareTo(parts2.Length);
 		}
 		//获得当前clientInfoXML中的文件清单。
 		public DataTable GetFileList(ClientInfoXML newClientInfoXML)
@@ -125,7 +139,7 @@ namespace EUSStart
 					
 					string	newver		=	t1.Rows[i][2].ToString();
 					string	oldver		=	filerow[2].ToString();
-					int		r			=	newver.CompareTo(oldver);
+					int		r			=	CompareVersion(newver,oldver);
 					if(r>0)
 						AddItemToDataTable(ret,t1.Rows[i]);
 				}

@@ -31,7 +31,8 @@ namespace EUSStart
 					return iSuccess;
 				}
 			
-				DeserializeDataTable(byteStream,ref memoryStream,out dataTable);
+				if(!DeserializeDataTable(byteStream,ref memoryStream,out dataTable,ref ErrString))
+					iSuccess = QPErrorDefinition.FormatException.Exception;
 			}
 			catch( Exception e) 
 			{
@@ -47,22 +48,27 @@ namespace EUSStart
 			return iSuccess;
 		}
 
-		private static bool DeserializeDataTable(byte[] byteStream,ref MemoryStream memoryStream,out DataTable dataTable)
+		private static bool DeserializeDataTable(byte[] byteStream,ref MemoryStream memoryStream,out DataTable dataTable,ref string strError)
 		{
 			//Stream Read
 			memoryStream = new MemoryStream();
 			memoryStream.Write(byteStream,0,byteStream.Length);
 				
-			BinaryFormatter formatter = new BinaryFormatter();
-
 			memoryStream.Seek(0,SeekOrigin.Begin);
-			string strError = string.Empty;
 			dataTable = null;
 			try
 			{
-				dataTable = (DataTable)formatter.Deserialize(memoryStream);
+				//服务器端以XML(含架构)形式发送DataTable
+				DataTable table = new DataTable();
+				table.ReadXml(memoryStream);
+				dataTable = table;
 			}
 			catch(ArgumentNullException exp)
+			{
+				strError += exp.Message;
+				return false;
+			}
+			catch(System.Xml.XmlException exp)
 			{
 				strError += exp.Message;
 				return false;
@@ -99,7 +105,8 @@ namespace EUSStart
 					return iSuccess;
 				}
 
-				DeserializeDataTable(byteRequest,ref memoryStream,out dataTable);
+				if(!DeserializeDataTable(byteRequest,ref memoryStream,out dataTable,ref ErrString))
+					iSuccess = QPErrorDefinition.FormatException.Exception;
 			}
 			catch(Exception e) 
 			{ 

@@ -45,7 +45,7 @@ namespace EUSStart
 					strResponse = null;
 
 					iSuccess = GetRequestFromHttp(strURL,request,out strResponse,ref fileTotalLength,ref fileBlockSequenceNumber,ref fileEndToken,ref ErrString);
-					if(strResponse != null)
+					if(iSuccess == 0 && strResponse != null)
 						fileStream.Write(strResponse,0,strResponse.Length);
 					else 
 					{
@@ -188,6 +188,7 @@ namespace EUSStart
 				System.Net.HttpWebResponse httpResponse = (System.Net.HttpWebResponse)httpRequest.GetResponse();
 				if(httpResponse.StatusCode != HttpStatusCode.OK)
 				{
+					httpResponse.Close();
 					throw new WebException("statusCode is:" + httpResponse.StatusCode );
 				}
 				responseStream = httpResponse.GetResponseStream();
@@ -195,7 +196,7 @@ namespace EUSStart
 				requestLength = httpResponse.ContentLength;
 				long remainLength = 0;
 
-				if(requestLength-HttpTransferFileToken.FILE_TRANSFER_PROXY_SIZE <= 0) 
+				if(requestLength-HttpTransferFileToken.FILE_TRANSFER_PROXY_SIZE < 0) 
 				{
 					throw new System.FormatException("response length is too small!");
 				}
@@ -215,6 +216,8 @@ namespace EUSStart
 			}
 			catch(WebException exp)
 			{
+				if(exp.Response != null)
+					exp.Response.Close();
                 if(exp.Status == WebExceptionStatus.KeepAliveFailure ||
                      exp.Status == WebExceptionStatus.Pending ||
                      exp.Status == WebExceptionStatus.Timeout ||

@@ -93,6 +93,7 @@ namespace EUSStart
 				System.Net.HttpWebResponse httpResponse = (System.Net.HttpWebResponse)httpRequest.GetResponse();
 				if(httpResponse.StatusCode != HttpStatusCode.OK)
 				{
+					httpResponse.Close();
 					throw new WebException("statusCode is:" + httpResponse.StatusCode );
 				}
 				responseStream = httpResponse.GetResponseStream();
@@ -104,6 +105,8 @@ namespace EUSStart
 			}
 			catch(WebException exp)
 			{
+				if(exp.Response != null)
+					exp.Response.Close();
 				if(exp.Status == WebExceptionStatus.KeepAliveFailure ||
                     exp.Status == WebExceptionStatus.Pending ||
                     exp.Status == WebExceptionStatus.Timeout ||
@@ -250,16 +253,22 @@ namespace EUSStart
 			int size = 1048576;
 			byte[] byteResult = new byte[size];
 
-			while(true) 
+			try
 			{
-				onceLength = br.Read(byteResult,0,byteResult.Length);
-				if(onceLength == 0) break;
-				outputStream.Write(byteResult,0,(int)onceLength);		//使用于传送字符串的方法
-				readLength += onceLength;
+				while(true) 
+				{
+					onceLength = br.Read(byteResult,0,byteResult.Length);
+					if(onceLength == 0) break;
+					outputStream.Write(byteResult,0,(int)onceLength);		//使用于传送字符串的方法
+					readLength += onceLength;
+				}
+				outputStream.Flush();
+				outputStream.Close();
 			}
-			outputStream.Flush();
-			outputStream.Close();
-			br.Close();
+			finally
+			{
+				br.Close();
+			}
 
 			if(fileLength != readLength) 
 			{
@@ -292,6 +301,9 @@ namespace EUSStart
 				}
 				iReadTotal += onceLength;
 			}	
+			//数据流提前结束，读到的数据不完整
+			if(iReadTotal < length)
+				return QPErrorDefinition.WebException.ERROR_WEB_RECEIVE;
 			return 0;
 		}
 	}

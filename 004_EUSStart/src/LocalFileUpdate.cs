@@ -130,6 +130,11 @@ namespace EUSStart
                 string message = "序列化对象失败，具体原因为："+ exp.Message;
                 throw new SerializeErrorException(message);
 			}
+			finally
+			{
+				if(stream!=null)
+					stream.Close();
+			}
 		}
 		
 		/// <summary>

@@ -32,6 +32,9 @@ namespace EUSStart
 			catch(Exception e)
 			{
 				Logger.GetLogger().Write("Info          更新本地文件时，抛出异常，异常信息为:"+e.Message);
+				//源文件不存在（新增的文件没有可备份的旧文件）时照常继续，其余失败都要终止本次更新
+				if(File.Exists(srcFile))
+					throw;
 			}
 			return;
 		}

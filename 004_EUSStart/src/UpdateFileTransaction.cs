@@ -16,7 +16,16 @@ namespace EUSStart
 		public void Commit()
 		{
 			src2bak.Commit();
-			new2src.Commit();
+			try
+			{
+				new2src.Commit();
+			}
+			catch
+			{
+				//新文件没能放到位，把已移走的原文件移回来
+				src2bak.Rollback();
+				throw;
+			}
 		}
 
 		public void Rollback()

@@ -112,9 +112,9 @@ namespace EUSStart
 			{
 				newxmlconfig		=	new ClientInfoXML(("download/EUS.ClientInfo.xml"));
 			}
-			catch
+			catch(Exception e)
 			{
-				return false;
+				throw new Exception("解析下载的配置文件EUS.ClientInfo.xml时失败，错误信息为:"+e.Message);
 			}
 			FileInfo fi				=	new FileInfo(this.info.App);
 			string localDir			=	fi.DirectoryName;
@@ -124,7 +124,7 @@ namespace EUSStart
 			
 			oldxmlconfig			=	new ClientInfoXML(localxml);
 
-			int ret1				=	newxmlconfig.MajorSysVersion.CompareTo(oldxmlconfig.MajorSysVersion);
+			int ret1				=	newxmlconfig.MajorSysVersionCompare(oldxmlconfig);
 
 			if(ret1==0)				//大系统版本相同，不需要更新
 				ret=false;

@@ -97,11 +97,29 @@ namespace Renlera.QP.Update.UpdateCommon
 			s1 = MajorSysVersion;
 			s2 = oldClientInfoXML.MajorSysVersion;
 
-			// Versions compare as text, not as numbers, so "1.10" sorts before "1.9". Positive
-			// means this version sorts after the other.
-			ret = s1.CompareTo(s2);
+			// Positive means this version is the newer one.
+			ret = CompareVersion(s1, s2);
 			
 			return ret;
+		}
+
+		/// <summary>
+		/// Compares two versions part by part, split at '.': numeric parts as numbers, so "1.10"
+		/// is newer than "1.9", other parts as text. When the common parts are equal, the version
+		/// with more parts is the newer one.
+		/// </summary>
+		private static int CompareVersion(string version1, string version2)
+		{
+			string[] parts1 = version1.Split('.');
+			string[] parts2 = version2.Split('.');
+			for (int i = 0; i < parts1.Length && i < parts2.Length; i++)
+			{
+				long number1, number2;
+				int result = long.TryParse(parts1[i], out number1) && long.TryParse(parts2[i], out number2) ? number1.CompareTo(number2) : parts1[i].CompareTo(parts2[i]);
+				if (result != 0)
+					return result;
+			}
+			return parts1.Length.CompareTo(parts2.Length);
 		}
 
 		/// <summary>
@@ -170,8 +188,8 @@ namespace Renlera.QP.Update.UpdateCommon
 			DataRow foundRow=null; 
 			string findKey = null;
 
-			// A file is listed when its id is new or its version sorts higher as text. Files
-			// removed from the new list never appear.
+			// A file is listed when its id is new or its version is newer. Files removed from
+			// the new list never appear.
 			for(int i=0;i<newFileList.Rows.Count;i++) 
 			{
 				findKey=newFileList.Rows[i]["fileid"].ToString();
@@ -181,7 +199,7 @@ namespace Renlera.QP.Update.UpdateCommon
 					// Index 2 is fileversion in the column layout built by the constructor.
 					string strNewFileVersion=newFileList.Rows[i][2].ToString();
 					string strOldFileVersion=foundRow[2].ToString();
-					int result=strNewFileVersion.CompareTo(strOldFileVersion);
+					int result=CompareVersion(strNewFileVersion,strOldFileVersion);
 					if(result>0)
 						AddItemToDataTable(differFileList, newFileList.Rows[i]);
 				}

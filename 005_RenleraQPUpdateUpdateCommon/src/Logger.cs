@@ -36,8 +36,9 @@ namespace Renlera.QP.Update.UpdateCommon
 		}
 
 		/// <summary>
-		/// Any load failure, not only a missing file, overwrites LoggerConfig.xml with defaults
-		/// that show all four levels.
+		/// Any load failure falls back to defaults that show all four levels. They are written to
+		/// LoggerConfig.xml only when the file is missing, and a failed write does not stop the
+		/// logging.
 		/// </summary>
 		private static bool GetShowLevel()
 		{
@@ -60,7 +61,16 @@ namespace Renlera.QP.Update.UpdateCommon
 					"</log>";
 						
 				xmlDoc.LoadXml(configString);
-				xmlDoc.Save(configName);
+				if(!File.Exists(configName))
+				{
+					try
+					{
+						xmlDoc.Save(configName);
+					}
+					catch(Exception)
+					{
+					}
+				}
 			}
 			
 			XmlNode showLevelNode = xmlDoc.SelectSingleNode("/log/ShowLevel");

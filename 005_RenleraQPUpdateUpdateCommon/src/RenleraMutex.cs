@@ -35,8 +35,8 @@ namespace Renlera.QP.Update.UpdateCommon
 			{
 				bool mutexCreated;
 				// Initial ownership is requested. If the named mutex already existed, ownership is
-				// not granted, so WaitOne blocks until another holder releases it. Errors are
-				// swallowed, and Lock always returns true.
+				// not granted, so WaitOne blocks until another holder releases it. On an error
+				// Lock returns false.
 				mutex = new Mutex(waitReturn, mutexNameString, out mutexCreated);
 
 				if(waitReturn == true)              // Should I wait for a mutex to be released?
@@ -45,6 +45,7 @@ namespace Renlera.QP.Update.UpdateCommon
 			}
 			catch
 			{
+				ret = false;
 			}
 			finally
 			{
@@ -55,7 +56,12 @@ namespace Renlera.QP.Update.UpdateCommon
 		public bool	Unlock()
 		{
 			if(mutex!=null)
+			{
 				mutex.ReleaseMutex();
+				// The handle is closed once released; the next Lock opens it again.
+				mutex.Close();
+				mutex=null;
+			}
 			return true;
 		} 
 

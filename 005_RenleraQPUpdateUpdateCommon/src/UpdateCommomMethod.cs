@@ -113,7 +113,9 @@ namespace Renlera.QP.Update.UpdateCommon
 			majorSysInfo = new MajorSysInfo[UpdateDefinition.config.SystemInfos.Length];
 			for(int i=0;i<UpdateDefinition.config.SystemInfos.Length;i++)
 			{
-				cmbMajorSys.Items.Add(UpdateDefinition.config.SystemInfos[i].BaseInfo.Text);
+				// A product without a text, such as one converted from a config.xml system that
+				// Data.xml does not list, is shown by its system name.
+				cmbMajorSys.Items.Add(UpdateDefinition.config.SystemInfos[i].BaseInfo.Text == null ? UpdateDefinition.config.SystemInfos[i].SystemName : UpdateDefinition.config.SystemInfos[i].BaseInfo.Text);
 				// MajorSysInfo is a struct, so these assignments write into the array element
 				// itself.
 				majorSysInfo[i].majorSysName = UpdateDefinition.config.SystemInfos[i].SystemName;
@@ -353,7 +355,8 @@ namespace Renlera.QP.Update.UpdateCommon
 		 {
 			 bool isNewFormat = false;
 			 string QPUpdate_Home = System.Environment.GetEnvironmentVariable("QPUpdate_Home");
-			 // Throws NullReferenceException when QPUpdate_Home is not set.
+			 // Without QPUpdate_Home there is no configuration of either format.
+			 if(QPUpdate_Home == null) return isNewFormat;
 			 if(!QPUpdate_Home.EndsWith(@"\")) QPUpdate_Home += @"\";  
 			 // Only these three files decide; SystemInfos.xml itself is not checked.
 			 if(File.Exists(QPUpdate_Home + UpdateDefinition.NewFormat_EUSCInfoXSDRelativePath) 
@@ -384,10 +387,16 @@ namespace Renlera.QP.Update.UpdateCommon
 			 vreader.ValidationEventHandler +=new ValidationEventHandler(vreader_ValidationEventHandler); 
 			 // Reading to the end is what runs the validation; the handler throws on the first
 			 // event.
-			 while(vreader.Read()){ 
-			 }  
-			 vreader.Close();    
-			 xmlReader.Close();	
+			 try
+			 {
+				 while(vreader.Read()){ 
+				 }  
+			 }
+			 finally
+			 {
+				 vreader.Close();    
+				 xmlReader.Close();	
+			 }
 		 } 
 
       /// <summary>

@@ -227,17 +227,21 @@ namespace Renlera.QP.Update.UpdateCommon
 					quaPromotionHomePath += "\\";
 				}
         
-				string oldIconUrl = quaPromotionHomePath + ((DataConfigFileInfo)dataInfos[systemNames[idx]]).IconPath;
-				// Stored relative so it resolves against the install path. With InstallPath
-				// "D:\App\" and IconPath "a.ico", the copy goes to
-				// "D:\App\.\EUSC_SystemInfo\a.ico".
-				string newRelativeIconUrl = ".\\EUSC_SystemInfo\\" + ((DataConfigFileInfo)dataInfos[systemNames[idx]]).IconPath;
-				string newAbsoluteIconUrl = systemInfos.BaseInfo.InstallPath + newRelativeIconUrl;
+				// Only a system listed in Data.xml has an icon to copy, as with the text above.
+				if(dataInfos.ContainsKey(systemNames[idx]))
+				{
+					string oldIconUrl = quaPromotionHomePath + ((DataConfigFileInfo)dataInfos[systemNames[idx]]).IconPath;
+					// Stored relative so it resolves against the install path. With InstallPath
+					// "D:\App\" and IconPath "a.ico", the copy goes to
+					// "D:\App\.\EUSC_SystemInfo\a.ico".
+					string newRelativeIconUrl = ".\\EUSC_SystemInfo\\" + ((DataConfigFileInfo)dataInfos[systemNames[idx]]).IconPath;
+					string newAbsoluteIconUrl = systemInfos.BaseInfo.InstallPath + newRelativeIconUrl;
 
-				systemInfos.BaseInfo.IconPath = newRelativeIconUrl;
-				// Overwrite is true, so running the conversion again replaces the icon instead of
-				// throwing.
-				File.Copy(oldIconUrl,newAbsoluteIconUrl,true);
+					systemInfos.BaseInfo.IconPath = newRelativeIconUrl;
+					// Overwrite is true, so running the conversion again replaces the icon instead of
+					// throwing.
+					File.Copy(oldIconUrl,newAbsoluteIconUrl,true);
+				}
 
 				eusc.System[idx].InstallPath = configItem.LocalUpdatePath;
 
@@ -358,16 +362,28 @@ namespace Renlera.QP.Update.UpdateCommon
 			// FileMode.Create truncates an existing file, so the previous content is replaced
 			// entirely.
 			Stream Configstream=new FileStream(savePath, FileMode.Create, FileAccess.Write);
-			ser.Serialize(Configstream,eusc);		
-			Configstream.Close();	
+			try
+			{
+				ser.Serialize(Configstream,eusc);		
+			}
+			finally
+			{
+				Configstream.Close();	
+			}
 		}
 
 		public static void SerializeSystemInfosObject(string savePath,SystemInfos systemInfos)
 		{
 			System.Xml.Serialization.XmlSerializer ser=new System.Xml.Serialization.XmlSerializer(typeof(SystemInfos));
 			Stream Configstream=new FileStream(savePath, FileMode.Create, FileAccess.Write);
-			ser.Serialize(Configstream,systemInfos);		
-			Configstream.Close();	
+			try
+			{
+				ser.Serialize(Configstream,systemInfos);		
+			}
+			finally
+			{
+				Configstream.Close();	
+			}
 		}
 
 		#endregion

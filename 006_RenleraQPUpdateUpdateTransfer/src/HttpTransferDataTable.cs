@@ -37,7 +37,8 @@ namespace Renlera.QP.Update.UpdateTransfer
 				if (Exception != 0 || byteStream == null || byteStream.Length == 0)
 					return Exception;
 				//反序列化为DataTable
-				DeserializeDataTable(byteStream, ref memoryStream, out dataTable);
+				if (!DeserializeDataTable(byteStream, ref memoryStream, out dataTable, ref ErrString))
+					Exception = Renlera.QP.Update.UpdateCommon.QPErrorDefinition.FormatException.Exception;
 			}
 			catch(Exception Ex)
 			{
@@ -59,13 +60,13 @@ namespace Renlera.QP.Update.UpdateTransfer
 		/// <param name="byteStream">byteStream</param>
 		/// <param name="memoryStream">MemoryStream</param>
 		/// <param name="dataTable">DataTable</param>
+		/// <param name="errStr">错误信息</param>
 		/// <returns></returns>
-		private static bool DeserializeDataTable(byte[] byteStream, ref MemoryStream memoryStream, out DataTable dataTable)
+		private static bool DeserializeDataTable(byte[] byteStream, ref MemoryStream memoryStream, out DataTable dataTable, ref string errStr)
 		{
 			memoryStream = new MemoryStream();
 			memoryStream.Write(byteStream, 0, byteStream.Length);
 			memoryStream.Seek(0, SeekOrigin.Begin); 
-			string errStr = string.Empty;
 			dataTable = null;
 			try
 			{
@@ -114,7 +115,8 @@ namespace Renlera.QP.Update.UpdateTransfer
 				Exception = HttpWebUtils.ReadStream(streamMessage, Request.ContentLength, ref byteStream);
 				if (Exception != 0)
 					return Exception;
-				DeserializeDataTable(byteStream, ref memoryStream, out dataTable);
+				if (!DeserializeDataTable(byteStream, ref memoryStream, out dataTable, ref ErrString))
+					Exception = Renlera.QP.Update.UpdateCommon.QPErrorDefinition.FormatException.Exception;
 			}
 			catch(System.Exception Ex)
 			{

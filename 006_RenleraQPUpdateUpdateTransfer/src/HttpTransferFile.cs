@@ -57,7 +57,7 @@ namespace Renlera.QP.Update.UpdateTransfer
 					Exception = HttpTransferFile.GetRequestFromHttp(strURL, newRequest, out byteTempResponseContent, 
 				         ref fileTotalLength, ref fileBlockSequenceNumber,ref fileEndToken,ref ErrString);
 
-					if (byteTempResponseContent != null) 
+					if (Exception == 0 && byteTempResponseContent != null) 
 						fileStream.Write(byteTempResponseContent, 0, byteTempResponseContent.Length); 
 					else
 						break;
@@ -217,13 +217,16 @@ namespace Renlera.QP.Update.UpdateTransfer
 				HttpWebResponse aspxResponse=(HttpWebResponse)aspxRequest.GetResponse();
 				//HttpWebResponse超时设置对它不起作用
 				if (aspxResponse.StatusCode!=System.Net.HttpStatusCode.OK)
+				{
+					aspxResponse.Close();
 					throw new WebException("statusCode is:"+aspxResponse.StatusCode);
+				}
 				stmResp=aspxResponse.GetResponseStream();
 				len=aspxResponse.ContentLength;
 				long start=0;
 
 				//先去读头文件
-				if(len - HttpTransferFileToken.FILE_TRANSFER_PROXY_SIZE <= 0)
+				if(len - HttpTransferFileToken.FILE_TRANSFER_PROXY_SIZE < 0)
 					throw new FormatException("response length is too small!");
 				byte[] byteTempProxuByteStream= new byte[HttpTransferFileToken.FILE_TRANSFER_PROXY_SIZE];
 				start = HttpTransferFileToken.FILE_TRANSFER_PROXY_SIZE;
@@ -237,6 +240,8 @@ namespace Renlera.QP.Update.UpdateTransfer
 			}
 			catch (System.Net.WebException Ex)
 			{
+				if (Ex.Response != null)
+					Ex.Response.Close();
 				if(Ex.Status == System.Net.WebExceptionStatus.KeepAliveFailure || 
 					Ex.Status == System.Net.WebExceptionStatus.Pending || 
 					Ex.Status == System.Net.WebExceptionStatus.Timeout ||

@@ -118,7 +118,10 @@ namespace Renlera.QP.Update.UpdateTransfer
 
 				HttpWebResponse aspxResponse=(HttpWebResponse)aspxRequest.GetResponse();
 				if (aspxResponse.StatusCode!=System.Net.HttpStatusCode.OK)
+				{
+					aspxResponse.Close();
 					throw new WebException("statusCode is:"+aspxResponse.StatusCode);
+				}
 				stmResp=aspxResponse.GetResponseStream();
 				reqLen=aspxResponse.ContentLength;
 				strResponse = new byte[reqLen];
@@ -127,6 +130,8 @@ namespace Renlera.QP.Update.UpdateTransfer
 			}
 			catch (System.Net.WebException Ex)
 			{
+				if (Ex.Response != null)
+					Ex.Response.Close();
 				if(Ex.Status == System.Net.WebExceptionStatus.KeepAliveFailure || 
 					Ex.Status == System.Net.WebExceptionStatus.Pending || 
 					Ex.Status == System.Net.WebExceptionStatus.Timeout ||
@@ -281,22 +286,28 @@ namespace Renlera.QP.Update.UpdateTransfer
 			int BufferSize = 1024 * 1024;
 			//从流中读取一块块的数据，直到读完  
 			byte[] bBuffer = new byte[BufferSize];
-			while (true) 
+			try
 			{
-				read = reader.Read(bBuffer, 0, bBuffer.Length);
-				if ( read == 0) 
-				{ 
-					break; 
+				while (true) 
+				{
+					read = reader.Read(bBuffer, 0, bBuffer.Length);
+					if ( read == 0) 
+					{ 
+						break; 
+					}
+					output.Write(bBuffer, 0, (int)read);
+					//统计文件长度
+					readLength +=read;
 				}
-				output.Write(bBuffer, 0, (int)read);
-				//统计文件长度
-				readLength +=read;
+				//对传输的字节进行统计
+				output.Flush();
+				//关闭输出流网络传送完毕，不关闭waiting，读完数据才跳出while
+				output.Close();
 			}
-			//对传输的字节进行统计
-			output.Flush();
-			//关闭输出流网络传送完毕，不关闭waiting，读完数据才跳出while
-			output.Close();
-			reader.Close();
+			finally
+			{
+				reader.Close();
+			}
 			if (fileLength != readLength)
 				throw new Exception("file size:" + fileLength + " or readLength:" + readLength);
 			return true;
@@ -328,6 +339,9 @@ namespace Renlera.QP.Update.UpdateTransfer
 				}
                 readLength += byteRead;
             }
+			//数据流提前结束，读到的数据不完整
+			if (readLength < length)
+				return QPErrorDefinition.WebException.ERROR_WEB_RECEIVE;
 			return 0;
 		}
 		#endregion
