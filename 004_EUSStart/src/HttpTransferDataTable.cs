@@ -3,7 +3,6 @@ using System.IO;
 using System.Net.Sockets;
 using System.Web;
 using System.Data;
-using System.Runtime.Serialization.Formatters.Binary;
 
 namespace EUSStart
 {
