@@ -369,7 +369,7 @@ namespace Renlera.QP.Update.QPUpdate
             }
         }
 
-        #endregion ﻿
+        #endregion
         #region 更新事件处理
 
         /// <summary>
