@@ -42,7 +42,7 @@ namespace EUSStart
 				for(int i=0;i<xNode.ChildNodes.Count;i++)
 				{
 					item		=	fileInfoList.NewRow();
-					item[0]		=	((XmlNode)(xNode.ChildNodes[i].Attributes["id"])).InnerText;
+					item[0]		=	xNode.ChildNodes[i].Attributes["id"].InnerText;
 
 					for(int j=0;j<xNode.ChildNodes[i].ChildNodes.Count;j++)
 					{

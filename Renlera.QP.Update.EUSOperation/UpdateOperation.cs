@@ -174,7 +174,7 @@ namespace Renlera.QP.Update.EUSOperation
                     {
                         SendMessage(
                             UpdateDefinition.UpdateSingleFileStartMessage,
-                            (int)j, null);//向界面发送消息，要求其显示文件正在更新的信息
+                            j, null);//向界面发送消息，要求其显示文件正在更新的信息
 
                         SendMessage(
                             UpdateDefinition.UpdateProgressMessage,
@@ -205,7 +205,7 @@ namespace Renlera.QP.Update.EUSOperation
 
                         SendMessage(
                             UpdateDefinition.UpdateSingleFileFinishMessage,
-                            (int)j, null);
+                            j, null);
                         SendMessage(
                             UpdateDefinition.UpdateProgressMessage,
                             1m, (decimal)(j + 1) / workFileList.Rows.Count);
@@ -218,7 +218,7 @@ namespace Renlera.QP.Update.EUSOperation
                 {
                     SendMessage(
                         UpdateDefinition.UpdateHaltMessage,
-                        (int)i, null);
+                        i, null);
                     return;
                 }
                 SendMessage(

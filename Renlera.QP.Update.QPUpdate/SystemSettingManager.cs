@@ -176,68 +176,68 @@ namespace Renlera.QP.Update.QPUpdate
 
 				// This assumes /QPUpdate/MajorSysList exists, which Init guarantees for new files.
 				// If it is missing, the call throws and the outer handler reports it.
-				XmlNode resultNode = ((XmlNode)doc).SelectSingleNode("/QPUpdate/MajorSysList").AppendChild(tempNode);
+				XmlNode resultNode = doc.SelectSingleNode("/QPUpdate/MajorSysList").AppendChild(tempNode);
 				//设置属性
 				tempNode = doc.CreateElement("CurVersion");
 				// For an existing entry the stored version wins over the constructor value; only
 				// the address, clear flag, paths and proxy settings are overwritten.
-				if (findNode == null) ((XmlElement)tempNode).InnerText = updateConfigObject.CurVersion;
-				else ((XmlElement)tempNode).InnerText = cloneNode.ChildNodes.Item(0).InnerText;
+				if (findNode == null) tempNode.InnerText = updateConfigObject.CurVersion;
+				else tempNode.InnerText = cloneNode.ChildNodes.Item(0).InnerText;
 				resultNode.AppendChild(tempNode);
 
 				tempNode = doc.CreateElement("UpdateDate");
-				if (findNode == null) ((XmlElement)tempNode).InnerText = updateConfigObject.UpdateDate;
-				else ((XmlElement)tempNode).InnerText = cloneNode.ChildNodes.Item(1).InnerText;
+				if (findNode == null) tempNode.InnerText = updateConfigObject.UpdateDate;
+				else tempNode.InnerText = cloneNode.ChildNodes.Item(1).InnerText;
 				resultNode.AppendChild(tempNode);
 
 				tempNode = doc.CreateElement("WebAddress");
-				((XmlElement)tempNode).InnerText = updateConfigObject.WebURL;
+				tempNode.InnerText = updateConfigObject.WebURL;
 				resultNode.AppendChild(tempNode);
 
 				tempNode = doc.CreateElement("ClearFlag");
-				((XmlElement)tempNode).InnerText = updateConfigObject.ClearFlag;
+				tempNode.InnerText = updateConfigObject.ClearFlag;
 				resultNode.AppendChild(tempNode);
 
 				tempNode = doc.CreateElement("Path");
 				XmlNode childNode = resultNode.AppendChild(tempNode);
 				tempNode = doc.CreateElement("LocalUpdate");
-				((XmlElement)tempNode).InnerText = updateConfigObject.LocalUpdatePath;
+				tempNode.InnerText = updateConfigObject.LocalUpdatePath;
 				childNode.AppendChild(tempNode);
 				tempNode = doc.CreateElement("Tmp");
-				((XmlElement)tempNode).InnerText = updateConfigObject.LocalTmpPath;
+				tempNode.InnerText = updateConfigObject.LocalTmpPath;
 				childNode.AppendChild(tempNode);
 				tempNode = doc.CreateElement("Backup");
-				((XmlElement)tempNode).InnerText = updateConfigObject.LocalBackupPath;
+				tempNode.InnerText = updateConfigObject.LocalBackupPath;
 				childNode.AppendChild(tempNode);
 				tempNode = doc.CreateElement("Status");
 				childNode = resultNode.AppendChild(tempNode);
 				tempNode = doc.CreateElement("step");
-				if (findNode == null) ((XmlElement)tempNode).InnerText = updateConfigObject.Status_Setp;
-				else ((XmlElement)tempNode).InnerText = cloneNode.ChildNodes.Item(5).ChildNodes.Item(0).InnerText;
+				if (findNode == null) tempNode.InnerText = updateConfigObject.Status_Setp;
+				else tempNode.InnerText = cloneNode.ChildNodes.Item(5).ChildNodes.Item(0).InnerText;
 				childNode.AppendChild(tempNode);
 				tempNode = doc.CreateElement("para");
 				XmlNode childNodePara = childNode.AppendChild(tempNode);
 				tempNode = doc.CreateElement("fileid");
-				if (findNode == null) ((XmlElement)tempNode).InnerText = updateConfigObject.Status_Para_FileID;
-				else ((XmlElement)tempNode).InnerText = cloneNode.ChildNodes.Item(5).ChildNodes.Item(1).ChildNodes.Item(0).InnerText;
+				if (findNode == null) tempNode.InnerText = updateConfigObject.Status_Para_FileID;
+				else tempNode.InnerText = cloneNode.ChildNodes.Item(5).ChildNodes.Item(1).ChildNodes.Item(0).InnerText;
 				childNodePara.AppendChild(tempNode);
 				tempNode = doc.CreateElement("filever");
-				if (findNode == null) ((XmlElement)tempNode).InnerText = updateConfigObject.Status_Para_FileVersion;
-				else ((XmlElement)tempNode).InnerText = cloneNode.ChildNodes.Item(5).ChildNodes.Item(1).ChildNodes.Item(1).InnerText;
+				if (findNode == null) tempNode.InnerText = updateConfigObject.Status_Para_FileVersion;
+				else tempNode.InnerText = cloneNode.ChildNodes.Item(5).ChildNodes.Item(1).ChildNodes.Item(1).InnerText;
 				childNodePara.AppendChild(tempNode);
 				tempNode = doc.CreateElement("filename");
-				if (findNode == null) ((XmlElement)tempNode).InnerText = updateConfigObject.Status_Para_FileName;
-				else ((XmlElement)tempNode).InnerText = cloneNode.ChildNodes.Item(5).ChildNodes.Item(1).ChildNodes.Item(2).InnerText;
+				if (findNode == null) tempNode.InnerText = updateConfigObject.Status_Para_FileName;
+				else tempNode.InnerText = cloneNode.ChildNodes.Item(5).ChildNodes.Item(1).ChildNodes.Item(2).InnerText;
 				childNodePara.AppendChild(tempNode);
 				tempNode = doc.CreateElement("majorSysVersion");
-				if (findNode == null) ((XmlElement)tempNode).InnerText = updateConfigObject.Status_Para_MajorSysVersion;
-				else ((XmlElement)tempNode).InnerText = cloneNode.ChildNodes.Item(5).ChildNodes.Item(1).ChildNodes.Item(3).InnerText;
+				if (findNode == null) tempNode.InnerText = updateConfigObject.Status_Para_MajorSysVersion;
+				else tempNode.InnerText = cloneNode.ChildNodes.Item(5).ChildNodes.Item(1).ChildNodes.Item(3).InnerText;
 				childNodePara.AppendChild(tempNode);
 				tempNode = doc.CreateElement("ProxyType");
-				((XmlElement)tempNode).InnerText = updateConfigObject.ProxyType;
+				tempNode.InnerText = updateConfigObject.ProxyType;
 				resultNode.AppendChild(tempNode);
 				tempNode = doc.CreateElement("ProxyServer");
-				((XmlElement)tempNode).InnerText = updateConfigObject.ProxyServer;
+				tempNode.InnerText = updateConfigObject.ProxyServer;
 				resultNode.AppendChild(tempNode);
 
 				doc.Save(savePath);
