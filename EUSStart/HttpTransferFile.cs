@@ -359,9 +359,7 @@ namespace EUSStart
 					}
 
 					iReadTotal += bytesRead;
-					int bytesRead2 = bytesRead;
-				
-					bytesOnce = bytesOnce - bytesRead2;
+					bytesOnce = bytesOnce - bytesRead;
 				}	
 			
 				if(length != iReadTotal) 

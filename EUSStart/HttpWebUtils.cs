@@ -200,16 +200,15 @@ namespace EUSStart
 			Response.ClearContent();
 			Response.AddHeader("Content-Encoding","gb2312");
 			Response.ContentType = "application/octet-stream";
-			byte[] byteResult = byteString;
 
-			Response.AddHeader("Content-Length",""+byteResult.Length);
+			Response.AddHeader("Content-Length",""+byteString.Length);
 			
 			Response.BufferOutput=true;//加这条指令，解决缓冲问题
 			Stream outputStream = null;
 			try
 			{
 				outputStream = Response.OutputStream;
-				outputStream.Write(byteResult,0,byteResult.Length);		//使用于传送字符串的方法
+				outputStream.Write(byteString,0,byteString.Length);		//使用于传送字符串的方法
 				outputStream.Flush();
 			}
 			catch(Exception e)

@@ -59,7 +59,6 @@ namespace EUSStart
 				if(!filepath.EndsWith("\\"))
 					filepath		+=	"\\";
 
-				localpath			=	"";
 				localpath			=	"download\\"+filepath;
 				if(!IsInsideFolder("download",localpath+fileName))
 					throw new Exception("下载文件的路径非法："+filepath+fileName);
@@ -110,7 +109,7 @@ namespace EUSStart
 				throw new Exception("连接下载服务器时失败，错误信息为:"+errMsg);
 			try
 			{
-				newxmlconfig		=	new ClientInfoXML(("download/EUS.ClientInfo.xml"));
+				newxmlconfig		=	new ClientInfoXML(localxmlpath);
 			}
 			catch(Exception e)
 			{

@@ -57,10 +57,9 @@ namespace Renlera.QP.Update.EUSOperation
             backupProductDir       = backupProductDir + gmtime;
 
             //建立备份目录
-            DirectoryInfo aFolder;
             try
             {
-                aFolder            = Directory.CreateDirectory(backupDir+backupProductDir);
+                Directory.CreateDirectory(backupDir+backupProductDir);
             }
             catch(Exception e)
             {
@@ -131,7 +130,7 @@ namespace Renlera.QP.Update.EUSOperation
 
                     //在备份目录下建立子目录
                     //备份目录是上面的备份目录后面加上相对路径	
-                    aFolder = Directory.CreateDirectory(backupDir+backupProductDir+"\\"+downPath);
+                    Directory.CreateDirectory(backupDir+backupProductDir+"\\"+downPath);
                     destortDir = productPath+downPath;
                     srcFile    = destortDir+fileName;                 //生成的源文件的绝对路径名
                     desFile    = backupDir+backupProductDir+"\\"+downPath+fileName;

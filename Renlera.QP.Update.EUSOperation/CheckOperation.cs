@@ -29,12 +29,11 @@ namespace Renlera.QP.Update.EUSOperation
 
         private void DealWithDownLoadAll(IVersion eusVersion)
         {
-            bool needUpdate = false;
             SendMessage(UpdateDefinition.CheckStartMessage,null,null);
 
             try
             {
-                needUpdate = eusVersion.IsNeedUpdate();
+                eusVersion.IsNeedUpdate();
                 UpdateDefinition.updateFileList = UpdateDefinition.newXML.GetFileList(UpdateDefinition.newXML);
                 if(stopFlag)
                 {

@@ -183,7 +183,7 @@ namespace Renlera.QP.Update.EUSOperation
 
                         EnsureInsideFolder(installPath, installPath + filePath);
                         EnsureInsideFolder(installPath, installPath + filePath + fileName);
-                        DirectoryInfo dir = Directory.CreateDirectory(installPath + filePath); //产生新的目录
+                        Directory.CreateDirectory(installPath + filePath); //产生新的目录
 
                         SendMessage(
                             UpdateDefinition.UpdateProgressMessage,
