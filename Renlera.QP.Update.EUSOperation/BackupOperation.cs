@@ -45,7 +45,7 @@ namespace Renlera.QP.Update.EUSOperation
             backupProductDir       = "bak_"+config.SystemInfos[config.CurrentSystemIndex].SystemName+"_";
             //产品版本名
             if(UpdateDefinition.oldXML==null)
-                backupProductDir       = backupProductDir +"1.0.0.0_";
+                backupProductDir       = backupProductDir +UpdateDefinition.InitVersion+"_";
             else
                 backupProductDir       = backupProductDir +UpdateDefinition.oldXML.MajorSysVersion+"_";
             string gmtime          = DateTime.Now.ToString("u", DateTimeFormatInfo.InvariantInfo);

@@ -227,7 +227,7 @@ namespace Renlera.QP.Update.QPUpdate
                         UpdateDefinition.config.EuscInfo.ErrorInfo[i].Params.FileName = currentRow[2].ToString();
                         UpdateDefinition.config.EuscInfo.ErrorInfo[i].Params.FileVersion = currentRow[4].ToString();
                         if (UpdateDefinition.oldXML == null)
-                            UpdateDefinition.config.EuscInfo.ErrorInfo[i].Params.MajorSysVersion = "1.0.0.0";
+                            UpdateDefinition.config.EuscInfo.ErrorInfo[i].Params.MajorSysVersion = UpdateDefinition.InitVersion;
                         else
                             UpdateDefinition.config.EuscInfo.ErrorInfo[i].Params.MajorSysVersion = UpdateDefinition.oldXML.MajorSysVersion;
                         UpdateDefinition.config.EuscInfo.LastUpdateSystem.SystemName = UpdateDefinition.config.SystemInfos[UpdateDefinition.config.CurrentSystemIndex].SystemName;
@@ -461,7 +461,7 @@ namespace Renlera.QP.Update.QPUpdate
                         UpdateDefinition.config.EuscInfo.ErrorInfo[i].Params.FileName = currentRow == null ? string.Empty : currentRow[2].ToString();
                         UpdateDefinition.config.EuscInfo.ErrorInfo[i].Params.FileVersion = currentRow == null ? string.Empty : currentRow[4].ToString();
                         if (UpdateDefinition.oldXML == null)
-                            UpdateDefinition.config.EuscInfo.ErrorInfo[i].Params.MajorSysVersion = "1.0.0.0";
+                            UpdateDefinition.config.EuscInfo.ErrorInfo[i].Params.MajorSysVersion = UpdateDefinition.InitVersion;
                         else
                             UpdateDefinition.config.EuscInfo.ErrorInfo[i].Params.MajorSysVersion = UpdateDefinition.oldXML.MajorSysVersion;
                         UpdateDefinition.config.EuscInfo.LastUpdateSystem.SystemName = UpdateDefinition.config.SystemInfos[UpdateDefinition.config.CurrentSystemIndex].SystemName;

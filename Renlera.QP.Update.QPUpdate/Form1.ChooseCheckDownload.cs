@@ -501,7 +501,7 @@ namespace Renlera.QP.Update.QPUpdate
 							UpdateDefinition.config.EuscInfo.ErrorInfo[i].Params.FileVersion = fileItems[4].ToString();
 							
 							if(UpdateDefinition.oldXML == null)
-								UpdateDefinition.config.EuscInfo.ErrorInfo[i].Params.MajorSysVersion = "1.0.0.0";
+								UpdateDefinition.config.EuscInfo.ErrorInfo[i].Params.MajorSysVersion = UpdateDefinition.InitVersion;
 							else
 								UpdateDefinition.config.EuscInfo.ErrorInfo[i].Params.MajorSysVersion = UpdateDefinition.oldXML.MajorSysVersion;
 					

@@ -20,9 +20,10 @@ namespace Renlera.QP.Update.UpdateCommon
       /// <param name="rtnValue">操作系统的异常信息</param>
 		public static void showErrorMessage(int rtnValue) 
 		{  
-			// Codes are errorBase minus an offset, and adding 1000 leaves the offset. For example,
-			// -1010 becomes -10, the no-write-permission message. Any other value shows nothing.
-			int rtnValuetmp = rtnValue + 1000;
+			// Codes are errorBase minus an offset, and subtracting errorBase leaves the offset. For
+			// example, -1010 becomes -10, the no-write-permission message. Any other value shows
+			// nothing.
+			int rtnValuetmp = rtnValue - errorBase;
 			switch(rtnValuetmp)
 			{ 
 				case -10:
@@ -51,7 +52,7 @@ namespace Renlera.QP.Update.UpdateCommon
 		public static string yesClearTmpBuffer    = "Y";
 		public static string notClearTmpBuffer    = "N";
 		/// <summary>
-		/// Undone by showErrorMessage, which adds 1000 back.
+		/// Undone by showErrorMessage, which subtracts it again.
 		/// </summary>
 		public static int    errorBase			  = -1000; 
 		public static bool   stopOperation        = false;
