@@ -38,16 +38,16 @@ namespace EUSStart
 				majorSysVersion=xmlNodeList.Item(0).ChildNodes.Item(1).InnerText;
 				
 				xmlNodeList	=	xmlDoc.GetElementsByTagName("FileList");
-				XmlNode xNode=	xmlNodeList.Item(0);
-				for(int i=0;i<xNode.ChildNodes.Count;i++)
+				XmlNode xmlNode=	xmlNodeList.Item(0);
+				for(int i=0;i<xmlNode.ChildNodes.Count;i++)
 				{
 					item		=	fileInfoList.NewRow();
-					item[0]		=	xNode.ChildNodes[i].Attributes["id"].InnerText;
+					item[0]		=	xmlNode.ChildNodes[i].Attributes["id"].InnerText;
 
-					for(int j=0;j<xNode.ChildNodes[i].ChildNodes.Count;j++)
+					for(int j=0;j<xmlNode.ChildNodes[i].ChildNodes.Count;j++)
 					{
-						XmlNode t3	=	xNode.ChildNodes[i].ChildNodes[j];
-						item[j+1]	=	t3.InnerText;
+						XmlNode tempNode	=	xmlNode.ChildNodes[i].ChildNodes[j];
+						item[j+1]	=	tempNode.InnerText;
 					}
 					fileInfoList.Rows.Add(item);
 				}
@@ -83,9 +83,9 @@ namespace EUSStart
 			for(int i=0;i<parts1.Length && i<parts2.Length;i++)
 			{
 				long number1,number2;
-				int r	=	long.TryParse(parts1[i],out number1) && long.TryParse(parts2[i],out number2) ? number1.CompareTo(number2) : parts1[i].CompareTo(parts2[i]);
-				if(r!=0)
-					return r;
+				int result	=	long.TryParse(parts1[i],out number1) && long.TryParse(parts2[i],out number2) ? number1.CompareTo(number2) : parts1[i].CompareTo(parts2[i]);
+				if(result!=0)
+					return result;
 			}
 			return parts1.Length.CompareTo(parts2.Length);
 		}
@@ -104,17 +104,17 @@ namespace EUSStart
 			ret.Columns.Add("compilever",typeof(string));
 			ret.Columns.Add("updatedate",typeof(string));
 
-			DataTable	t1			=	newClientInfoXML.FileInfoList;
-			for(int i=0;i<t1.Rows.Count;i++)
-				AddItemToDataTable(ret,t1.Rows[i]);
+			DataTable	newFileList			=	newClientInfoXML.FileInfoList;
+			for(int i=0;i<newFileList.Rows.Count;i++)
+				AddItemToDataTable(ret,newFileList.Rows[i]);
 			return ret;
 		}
 		//与OLDXML文件比较，获得新的差异文件列表，以下载使用。
 		public DataTable GetDifferFileList(ClientInfoXML oldClientInfoXML)
 		{
-			DataTable t1		=	fileInfoList;
-			DataTable t2		=	oldClientInfoXML.FileInfoList;
-			t2.PrimaryKey		=	new DataColumn[]{t2.Columns["fileid"]};
+			DataTable newFileList		=	fileInfoList;
+			DataTable oldFileList		=	oldClientInfoXML.FileInfoList;
+			oldFileList.PrimaryKey		=	new DataColumn[]{oldFileList.Columns["fileid"]};
 			DataTable ret		=	null;
 			ret					=	new DataTable();
 			ret.Columns.Add("status",typeof(string));
@@ -130,22 +130,22 @@ namespace EUSStart
 
 			DataRow filerow		=	null;
 			string filekey		=	null;
-			for(int i=0;i<t1.Rows.Count;i++)
+			for(int i=0;i<newFileList.Rows.Count;i++)
 			{
-				filekey		=	t1.Rows[i][0].ToString();
-				filerow		=	t2.Rows.Find(filekey);
+				filekey		=	newFileList.Rows[i][0].ToString();
+				filerow		=	oldFileList.Rows.Find(filekey);
 				if(filerow!=null)	//新旧配置文件中都含filekey的值，但版本大小还需比较
 				{
 					
-					string	newver		=	t1.Rows[i][2].ToString();
+					string	newver		=	newFileList.Rows[i][2].ToString();
 					string	oldver		=	filerow[2].ToString();
-					int		r			=	CompareVersion(newver,oldver);
-					if(r>0)
-						AddItemToDataTable(ret,t1.Rows[i]);
+					int		result			=	CompareVersion(newver,oldver);
+					if(result>0)
+						AddItemToDataTable(ret,newFileList.Rows[i]);
 				}
 				else				//旧文件中肯定没有此文件
 				{
-					AddItemToDataTable(ret,t1.Rows[i]);
+					AddItemToDataTable(ret,newFileList.Rows[i]);
 				}
 			}
 			return ret;

@@ -318,16 +318,16 @@ namespace Renlera.QP.Update.QPUpdate
 
                 //反序列化最新的客户端配置文件内容
                 UpdateCommomMethod.DeSerializeObject(out UpdateDefinition.newXML, "NewClientInfo");
-                string file1 = UpdateDefinition.config.EuscInfo.BaseInfo.CachePath + UpdateDefinition.config.SystemInfos[UpdateDefinition.config.CurrentSystemIndex].SystemName + ".ClientInfo.xml";
-                UpdateCommomMethod.ConvertObjectToFile(UpdateDefinition.newXML, file1);
+                string tempFileDir = UpdateDefinition.config.EuscInfo.BaseInfo.CachePath + UpdateDefinition.config.SystemInfos[UpdateDefinition.config.CurrentSystemIndex].SystemName + ".ClientInfo.xml";
+                UpdateCommomMethod.ConvertObjectToFile(UpdateDefinition.newXML, tempFileDir);
 
-                string file = UpdateDefinition.config.SystemInfos[UpdateDefinition.config.CurrentSystemIndex].BaseInfo.InstallPath;
-                if (!file.EndsWith("\\"))
-                    file += "\\";
-                file += UpdateDefinition.config.SystemInfos[UpdateDefinition.config.CurrentSystemIndex].SystemName + ".ClientInfo.xml";
+                string oldClientInfoDir = UpdateDefinition.config.SystemInfos[UpdateDefinition.config.CurrentSystemIndex].BaseInfo.InstallPath;
+                if (!oldClientInfoDir.EndsWith("\\"))
+                    oldClientInfoDir += "\\";
+                oldClientInfoDir += UpdateDefinition.config.SystemInfos[UpdateDefinition.config.CurrentSystemIndex].SystemName + ".ClientInfo.xml";
                 try
                 {
-                    UpdateDefinition.oldXML = new ClientInfoXML(file);
+                    UpdateDefinition.oldXML = new ClientInfoXML(oldClientInfoDir);
                 }
                 catch (Exception)
                 {
@@ -561,16 +561,16 @@ namespace Renlera.QP.Update.QPUpdate
 
                 //反序列化最新的客户端配置文件内容
                 UpdateCommomMethod.DeSerializeObject(out UpdateDefinition.newXML, "NewClientInfo");
-                string file1 = UpdateDefinition.config.EuscInfo.BaseInfo.CachePath + UpdateDefinition.config.SystemInfos[UpdateDefinition.config.CurrentSystemIndex].SystemName + ".ClientInfo.xml";
-                UpdateCommomMethod.ConvertObjectToFile(UpdateDefinition.newXML, file1);
+                string tempFileDir = UpdateDefinition.config.EuscInfo.BaseInfo.CachePath + UpdateDefinition.config.SystemInfos[UpdateDefinition.config.CurrentSystemIndex].SystemName + ".ClientInfo.xml";
+                UpdateCommomMethod.ConvertObjectToFile(UpdateDefinition.newXML, tempFileDir);
 
-                string file = UpdateDefinition.config.SystemInfos[UpdateDefinition.config.CurrentSystemIndex].BaseInfo.InstallPath;
-                if (!file.EndsWith("\\"))
-                    file += "\\";
-                file += UpdateDefinition.config.SystemInfos[UpdateDefinition.config.CurrentSystemIndex].SystemName + ".ClientInfo.xml";
+                string oldClientInfoDir = UpdateDefinition.config.SystemInfos[UpdateDefinition.config.CurrentSystemIndex].BaseInfo.InstallPath;
+                if (!oldClientInfoDir.EndsWith("\\"))
+                    oldClientInfoDir += "\\";
+                oldClientInfoDir += UpdateDefinition.config.SystemInfos[UpdateDefinition.config.CurrentSystemIndex].SystemName + ".ClientInfo.xml";
                 try
                 {
-                    UpdateDefinition.oldXML = new ClientInfoXML(file);
+                    UpdateDefinition.oldXML = new ClientInfoXML(oldClientInfoDir);
                 }
                 catch (Exception)
                 {
