@@ -74,44 +74,44 @@ namespace EUSStart
 				ErrString = "path is a null reference (Nothing in Visual Basic)." + exp.ToString();
 				iSuccess = QPErrorDefinition.FileException.ArgumentNullException;
 			} 
-			catch (ArgumentOutOfRangeException exp2)
+			catch (ArgumentOutOfRangeException exp)
 			{
-				ErrString = "bufferSize is negative or zero. -or-  mode, access, or share contain an invalid value." + exp2.ToString();
+				ErrString = "bufferSize is negative or zero. -or-  mode, access, or share contain an invalid value." + exp.ToString();
 				iSuccess = QPErrorDefinition.FileException.ArgumentOutOfRangeException;
 			}
-			catch (DirectoryNotFoundException exp3)
+			catch (DirectoryNotFoundException exp)
 			{
-				ErrString = "The specified path is invalid, such as being on an unmapped drive. " + exp3.ToString();
+				ErrString = "The specified path is invalid, such as being on an unmapped drive. " + exp.ToString();
 				iSuccess = QPErrorDefinition.FileException.DirectoryNotFoundException;
 			}
-			catch (ArgumentException exp4)
+			catch (ArgumentException exp)
 			{		
-				ErrString = "path is an empty string , contains only white space, or contains one or more invalid characters." + exp4.ToString();
+				ErrString = "path is an empty string , contains only white space, or contains one or more invalid characters." + exp.ToString();
 				iSuccess = QPErrorDefinition.FileException.ArgumentException;
 			}
-			catch (FileNotFoundException exp5)
+			catch (FileNotFoundException exp)
 			{
-				ErrString = "The file cannot be found, such as when mode is FileMode.Truncate or FileMode.Open, and the file specified by path does not exist. The file must already exist in these modes. " + exp5.ToString();
+				ErrString = "The file cannot be found, such as when mode is FileMode.Truncate or FileMode.Open, and the file specified by path does not exist. The file must already exist in these modes. " + exp.ToString();
 				iSuccess = QPErrorDefinition.FileException.FileNotFoundException;
 			}
-			catch (PathTooLongException exp6)
+			catch (PathTooLongException exp)
 			{
-				ErrString = "The specified path, file name, or both exceed the system-defined maximum length. For example, on Windows-based platforms, paths must be less than 248 characters, and file names must be less than 260 characters. " + exp6.ToString();
+				ErrString = "The specified path, file name, or both exceed the system-defined maximum length. For example, on Windows-based platforms, paths must be less than 248 characters, and file names must be less than 260 characters. " + exp.ToString();
 				iSuccess = QPErrorDefinition.FileException.PathTooLongException;
 			}
-			catch (IOException exp7)
+			catch (IOException exp)
 			{
-				ErrString = "An I/O error occurs, such as specifying FileMode.CreateNew and the file specified by path already exists. " + exp7.ToString();
+				ErrString = "An I/O error occurs, such as specifying FileMode.CreateNew and the file specified by path already exists. " + exp.ToString();
 				iSuccess = QPErrorDefinition.FileException.IOException;
 			}
-			catch (System.Security.SecurityException exp8)
+			catch (System.Security.SecurityException exp)
 			{
-				ErrString = "The caller does not have the required permission. " + exp8.ToString();
+				ErrString = "The caller does not have the required permission. " + exp.ToString();
 				iSuccess = QPErrorDefinition.FileException.SecurityException;
 			}
-			catch (UnauthorizedAccessException exp9)
+			catch (UnauthorizedAccessException exp)
 			{
-				ErrString = "The access requested is not permitted by the operating system for the specified path, such as when access is Write or ReadWrite and the file or directory is set for read-only access. " + exp9.ToString();
+				ErrString = "The access requested is not permitted by the operating system for the specified path, such as when access is Write or ReadWrite and the file or directory is set for read-only access. " + exp.ToString();
 				iSuccess = QPErrorDefinition.FileException.UnauthorizedAccessException;
 			}
 			catch(Exception e)

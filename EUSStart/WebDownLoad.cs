@@ -123,11 +123,11 @@ namespace EUSStart
 			
 			oldxmlconfig			=	new ClientInfoXML(localxml);
 
-			int ret1				=	newxmlconfig.MajorSysVersionCompare(oldxmlconfig);
+			int compareResult				=	newxmlconfig.MajorSysVersionCompare(oldxmlconfig);
 
-			if(ret1==0)				//大系统版本相同，不需要更新
+			if(compareResult==0)				//大系统版本相同，不需要更新
 				ret=false;
-			else if(ret1>0)			//down配置文件大系统大于当前大系统，需要更新，返回true
+			else if(compareResult>0)			//down配置文件大系统大于当前大系统，需要更新，返回true
 				ret=true;
 			else					//当前大系统版本大于DOWN配置文件的大系统版本，当前发生错误。
 				throw new CurrentMajorSysVersionIllegalException("当前大系统"+info.MajorSysName+"的版本非法！\n当前版本："+oldxmlconfig.MajorSysVersion+"。\n服务器上最新版本："+newxmlconfig.MajorSysVersion+"。");

@@ -171,12 +171,12 @@ namespace Renlera.QP.Update.EUSCommand
 					{
 						return false;
 					}
-					string pather=args[i].Substring(0,splitIndex);
-					if(pather.Length==2)
+					string pathSwitch=args[i].Substring(0,splitIndex);
+					if(pathSwitch.Length==2)
 					{
 						path=args[i].Substring(args[i].IndexOf(':')+1);
 					}
-					else if(pather.Length==5 && args[i].ToLower().StartsWith("/path"))
+					else if(pathSwitch.Length==5 && args[i].ToLower().StartsWith("/path"))
 					{
 						path=args[i].Substring(args[i].IndexOf(':')+1);
 					}
