@@ -279,33 +279,33 @@ namespace Renlera.QP.Update.EUSOperation
                 SendMessage(
                     UpdateDefinition.UpdateShowNoticeMessage,
                     null, null);
-                string name = string.Empty;
-                string file = string.Empty;
-                string file2 = string.Empty;
-                string file3 = string.Empty;
+                string noticeKey = string.Empty;
+                string noticeFile = string.Empty;
+                string sortedKey = string.Empty;
+                string sortedFile = string.Empty;
                 ArrayList desnoticeArrayList = new ArrayList();
                 for (int k = 0; k < noticesArrayList.Count; k++)
                 {
-                    file = noticesArrayList[k] as string;
-                    name = file.Substring(file.Length - 16, 12);
+                    noticeFile = noticesArrayList[k] as string;
+                    noticeKey = noticeFile.Substring(noticeFile.Length - 16, 12);
                     if (desnoticeArrayList.Count == 0)
                     {
-                        desnoticeArrayList.Add(file);
+                        desnoticeArrayList.Add(noticeFile);
                         continue;
                     }
                     bool isok = false;
                     for (int m = 0; m < desnoticeArrayList.Count; m++)
                     {
-                        file3 = desnoticeArrayList[m] as string;
-                        file2 = file3.Substring(file3.Length - 16, 12);
-                        if (file2.CompareTo(name) >= 0)
+                        sortedFile = desnoticeArrayList[m] as string;
+                        sortedKey = sortedFile.Substring(sortedFile.Length - 16, 12);
+                        if (sortedKey.CompareTo(noticeKey) >= 0)
                         {
-                            desnoticeArrayList.Insert(m, file);
+                            desnoticeArrayList.Insert(m, noticeFile);
                             isok = true;
                             break;
                         }
                     }
-                    if (!isok) desnoticeArrayList.Add(file);
+                    if (!isok) desnoticeArrayList.Add(noticeFile);
                 }
 
                 EUSNotice notice = new EUSNotice(desnoticeArrayList);

@@ -163,10 +163,10 @@ namespace Renlera.QP.Update.QPUpdate
 				unSortedFileList.Add(tempFilePath);
 			}
 
-			string tempStr = string.Empty;
-			string tempStr1 = string.Empty;
-			string tempStr2 = string.Empty;
-			string tempStr3 = string.Empty;
+			string noticeKey = string.Empty;
+			string noticeFile = string.Empty;
+			string sortedKey = string.Empty;
+			string sortedFile = string.Empty;
 
 			ArrayList sortedFileList = new ArrayList();
 
@@ -175,33 +175,33 @@ namespace Renlera.QP.Update.QPUpdate
 			// key.
 			for(int i=0; i<unSortedFileList.Count; i++)
 			{
-				tempStr1 = unSortedFileList[i] as string;
+				noticeFile = unSortedFileList[i] as string;
 				// Notice files are ordered by the 12 characters that end 4 characters before the
 				// path's end, so a name shorter than 16 characters throws here. For a path ending
 				// in "202301011200.txt" the key is "202301011200".
-				tempStr = tempStr1.Substring(tempStr1.Length - 16, 12);
+				noticeKey = noticeFile.Substring(noticeFile.Length - 16, 12);
 				if(sortedFileList.Count == 0)
 				{
-					sortedFileList.Add(tempStr1);
+					sortedFileList.Add(noticeFile);
 					continue;
 				}
 				
 				bool flag = false;
 				for(int j=0; j<sortedFileList.Count; j++)
 				{
-					tempStr3 = sortedFileList[j] as string;
-					tempStr2 = tempStr3.Substring(tempStr3.Length - 16, 12);
-					if (tempStr2.CompareTo(tempStr) >= 0)
+					sortedFile = sortedFileList[j] as string;
+					sortedKey = sortedFile.Substring(sortedFile.Length - 16, 12);
+					if (sortedKey.CompareTo(noticeKey) >= 0)
 					{
-						//把tempFilePath插在前面
-						sortedFileList.Insert(j, tempStr1);
+						//把noticeFile插在前面
+						sortedFileList.Insert(j, noticeFile);
 						flag = true;
 						break;
 					}
 				}
 
 				if(!flag)
-					sortedFileList.Add(tempStr1);
+					sortedFileList.Add(noticeFile);
 
 			}//把公告文件排序完毕
 
