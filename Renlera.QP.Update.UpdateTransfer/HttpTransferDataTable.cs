@@ -26,33 +26,33 @@ namespace Renlera.QP.Update.UpdateTransfer
 		/// <returns></returns>
 		public static int DownloadDataTable(string strURL, string strRequest, out DataTable dataTable, ref string ErrString)
 		{
-			int Exception = 0;
+			int iSuccess = 0;
 			MemoryStream memoryStream = null;
 			byte[] byteStream = null;
 			dataTable = null;
 			try
 			{
 				//发送，接收数据
-				Exception = HttpWebUtils.GetRequestFromHttp(strURL, strRequest, out byteStream, ref ErrString);
-				if (Exception != 0 || byteStream == null || byteStream.Length == 0)
-					return Exception;
+				iSuccess = HttpWebUtils.GetRequestFromHttp(strURL, strRequest, out byteStream, ref ErrString);
+				if (iSuccess != 0 || byteStream == null || byteStream.Length == 0)
+					return iSuccess;
 				//反序列化为DataTable
 				if (!DeserializeDataTable(byteStream, ref memoryStream, out dataTable, ref ErrString))
-					Exception = Renlera.QP.Update.UpdateCommon.QPErrorDefinition.FormatException.Exception;
+					iSuccess = Renlera.QP.Update.UpdateCommon.QPErrorDefinition.FormatException.Exception;
 			}
 			catch(Exception Ex)
 			{
 				ErrString = Ex.ToString();
 				//没有网络
 				ErrString = Ex.Message;
-				Exception = Renlera.QP.Update.UpdateCommon.QPErrorDefinition.GeneralException.Exception;
+				iSuccess = Renlera.QP.Update.UpdateCommon.QPErrorDefinition.GeneralException.Exception;
 			}
 			finally
 			{
 				if (memoryStream != null)
 					memoryStream.Close();
 			}
-			return Exception;
+			return iSuccess;
 		}
 		/// <summary>
 		/// 把数组反序列化为DataTable
@@ -104,7 +104,7 @@ namespace Renlera.QP.Update.UpdateTransfer
 		/// <returns></returns>
 		public static int GetDataTableFromRequest(HttpRequest Request, out DataTable dataTable, ref string ErrString)
 		{
-			int Exception = 0;
+			int iSuccess = 0;
 			MemoryStream memoryStream = null;
 			dataTable = null;
 			Stream streamMessage = Request.InputStream;
@@ -112,16 +112,16 @@ namespace Renlera.QP.Update.UpdateTransfer
 			try
 			{
 				byte[] byteStream = null;
-				Exception = HttpWebUtils.ReadStream(streamMessage, Request.ContentLength, ref byteStream);
-				if (Exception != 0)
-					return Exception;
+				iSuccess = HttpWebUtils.ReadStream(streamMessage, Request.ContentLength, ref byteStream);
+				if (iSuccess != 0)
+					return iSuccess;
 				if (!DeserializeDataTable(byteStream, ref memoryStream, out dataTable, ref ErrString))
-					Exception = Renlera.QP.Update.UpdateCommon.QPErrorDefinition.FormatException.Exception;
+					iSuccess = Renlera.QP.Update.UpdateCommon.QPErrorDefinition.FormatException.Exception;
 			}
 			catch(System.Exception Ex)
 			{
 				ErrString = Ex.ToString();
-				Exception = Renlera.QP.Update.UpdateCommon.QPErrorDefinition.GeneralException.Exception;
+				iSuccess = Renlera.QP.Update.UpdateCommon.QPErrorDefinition.GeneralException.Exception;
 			}
 			finally
 			{
@@ -131,7 +131,7 @@ namespace Renlera.QP.Update.UpdateTransfer
 				if (memoryStream != null)
 					memoryStream.Close();
 			}
-			return Exception;
+			return iSuccess;
 		}
 		#endregion
 
@@ -145,25 +145,25 @@ namespace Renlera.QP.Update.UpdateTransfer
 		/// <returns></returns>
 		public static int SendDataTable(DataTable dataTable, HttpResponse Response, ref string ErrString)
 		{
-			int Exception = 0;
+			int iSuccess = 0;
 			MemoryStream memoryStream = null;
 			byte[] byteResult = null;
 			try
 			{
 				SerializeDataTable(dataTable, ref memoryStream, out byteResult);
-				Exception = HttpWebUtils.SendResponseToClient(byteResult, ref Response, ref ErrString);
+				iSuccess = HttpWebUtils.SendResponseToClient(byteResult, ref Response, ref ErrString);
 			}
 			catch(System.Exception Ex)
 			{
 				ErrString = Ex.ToString();
-				Exception = Renlera.QP.Update.UpdateCommon.QPErrorDefinition.GeneralException.Exception;
+				iSuccess = Renlera.QP.Update.UpdateCommon.QPErrorDefinition.GeneralException.Exception;
 			}
 			finally
 			{
 				if (memoryStream != null)
 					memoryStream.Close();
 			}
-			return Exception;
+			return iSuccess;
 		}
 		/// <summary>
 		/// 把DataTable序列化为数组

@@ -26,7 +26,7 @@ namespace Renlera.QP.Update.UpdateTransfer
 		{
 			#region 初始变量
 			//没有错误
-			int Exception = 0;
+			int iSuccess = 0;
 			long fileTotalLength = 0;
 			long fileBlockSequenceNumber = 0;
 			long fileEndToken = 0;
@@ -34,7 +34,7 @@ namespace Renlera.QP.Update.UpdateTransfer
 			long appendLength = 0;
 			//第一次传过去的请求中包含头信息
 			if(UpdateDefinition.stopOperation)
-				return Exception;
+				return iSuccess;
 			string newRequest = PackageRequestFileProxy(strRequest, fileTotalLength, fileBlockSequenceNumber);
 			//打开文件
 			FileStream fileStream = null;
@@ -42,7 +42,7 @@ namespace Renlera.QP.Update.UpdateTransfer
 			#endregion
 			try
 			{
-				if (UpdateDefinition.stopOperation)	return Exception;
+				if (UpdateDefinition.stopOperation)	return iSuccess;
 				HttpTransferFile.CreateDirectory(savePath);
 				fileStream = new FileStream(savePath, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite);
 				//确保此文件是被创建
@@ -53,11 +53,11 @@ namespace Renlera.QP.Update.UpdateTransfer
 				{
 					byteTempResponseContent = null;
 
-					if (UpdateDefinition.stopOperation)	return Exception;
-					Exception = HttpTransferFile.GetRequestFromHttp(strURL, newRequest, out byteTempResponseContent, 
+					if (UpdateDefinition.stopOperation)	return iSuccess;
+					iSuccess = HttpTransferFile.GetRequestFromHttp(strURL, newRequest, out byteTempResponseContent, 
 				         ref fileTotalLength, ref fileBlockSequenceNumber,ref fileEndToken,ref ErrString);
 
-					if (Exception == 0 && byteTempResponseContent != null) 
+					if (iSuccess == 0 && byteTempResponseContent != null) 
 						fileStream.Write(byteTempResponseContent, 0, byteTempResponseContent.Length); 
 					else
 						break;
@@ -72,7 +72,7 @@ namespace Renlera.QP.Update.UpdateTransfer
 					}
 					//对每一个包进行序列号
 					fileBlockSequenceNumber++;
-					if (UpdateDefinition.stopOperation)	return Exception;
+					if (UpdateDefinition.stopOperation)	return iSuccess;
 					newRequest = PackageRequestFileProxy(strRequest, fileTotalLength, fileBlockSequenceNumber);
 
 				}
@@ -81,52 +81,52 @@ namespace Renlera.QP.Update.UpdateTransfer
 			catch (System.ArgumentNullException Ex)
 			{
 				ErrString = "path is a null reference (Nothing in Visual Basic)." + Ex.ToString();
-				Exception = QPErrorDefinition.FileException.ArgumentNullException;
+				iSuccess = QPErrorDefinition.FileException.ArgumentNullException;
 			}
 			catch(System.ArgumentOutOfRangeException Ex)
 			{
 				ErrString = "bufferSize is negative or zero. -or-  mode, access, or share contain an invalid value." + Ex.ToString();
-				Exception = QPErrorDefinition.FileException.ArgumentOutOfRangeException;
+				iSuccess = QPErrorDefinition.FileException.ArgumentOutOfRangeException;
 			}
 			catch(System.IO.DirectoryNotFoundException  Ex)
 			{
 				ErrString = "The specified path is invalid, such as being on an unmapped drive. " + Ex.ToString();
-				Exception = QPErrorDefinition.FileException.DirectoryNotFoundException;
+				iSuccess = QPErrorDefinition.FileException.DirectoryNotFoundException;
 			}
 			catch(System.ArgumentException  Ex)
 			{
 				ErrString = "path is an empty string , contains only white space, or contains one or more invalid characters." + Ex.ToString();
-				Exception = QPErrorDefinition.FileException.ArgumentException;
+				iSuccess = QPErrorDefinition.FileException.ArgumentException;
 			}
 			catch(System.IO.FileNotFoundException  Ex)
 			{
 				ErrString = "The file cannot be found, such as when mode is FileMode.Truncate or FileMode.Open, and the file specified by path does not exist. The file must already exist in these modes. " + Ex.ToString();
-				Exception = QPErrorDefinition.FileException.FileNotFoundException;
+				iSuccess = QPErrorDefinition.FileException.FileNotFoundException;
 			}
 			catch(System.IO.PathTooLongException  Ex)
 			{
 				ErrString = "The specified path, file name, or both exceed the system-defined maximum length. For example, on Windows-based platforms, paths must be less than 248 characters, and file names must be less than 260 characters. " + Ex.ToString();
-				Exception = QPErrorDefinition.FileException.PathTooLongException;
+				iSuccess = QPErrorDefinition.FileException.PathTooLongException;
 			}
 			catch(System.IO.IOException  Ex)
 			{
 				ErrString = "An I/O error occurs, such as specifying FileMode.CreateNew and the file specified by path already exists. " + Ex.ToString();
-				Exception = QPErrorDefinition.FileException.IOException;
+				iSuccess = QPErrorDefinition.FileException.IOException;
 			}
 			catch(System.Security.SecurityException Ex)
 			{
 				ErrString = "The caller does not have the required permission. " + Ex.ToString();
-				Exception = QPErrorDefinition.FileException.SecurityException;
+				iSuccess = QPErrorDefinition.FileException.SecurityException;
 			}
 			catch(System.UnauthorizedAccessException Ex)
 			{
 				ErrString = "The access requested is not permitted by the operating system for the specified path, such as when access is Write or ReadWrite and the file or directory is set for read-only access. " + Ex.ToString();
-				Exception = QPErrorDefinition.FileException.UnauthorizedAccessException;
+				iSuccess = QPErrorDefinition.FileException.UnauthorizedAccessException;
 			}
 			catch(System.Exception Ex)
 			{
 				ErrString = Ex.ToString();
-				Exception = QPErrorDefinition.FileException.Exception;
+				iSuccess = QPErrorDefinition.FileException.Exception;
 			}
 			finally
 			{
@@ -138,7 +138,7 @@ namespace Renlera.QP.Update.UpdateTransfer
 				{
 				}
 			}
-			return Exception;
+			return iSuccess;
 		}    
 
 
@@ -176,14 +176,14 @@ namespace Renlera.QP.Update.UpdateTransfer
 		private static int GetRequestFromHttp(string strURL, string strRequest, out byte[] strResponse, 
 			ref long fileTotalLength, ref long fileBlockSequenceNumber,ref long fileEndToken,ref string ErrString)
 		{
-			int Exception = 0;
+			int iSuccess = 0;
 			strResponse = null;
 			Stream stmReq=null;
 			Stream stmResp=null;
 
 			try
 			{
-				if (UpdateDefinition.stopOperation)	return Exception;
+				if (UpdateDefinition.stopOperation)	return iSuccess;
 				HttpWebRequest aspxRequest=(HttpWebRequest)WebRequest.Create(strURL);
 				aspxRequest.ContentType="application/x-www-form-urlencoded";
 				aspxRequest.KeepAlive=false;
@@ -203,7 +203,7 @@ namespace Renlera.QP.Update.UpdateTransfer
 				long len=reqByte.Length;
 				aspxRequest.ContentLength=len;
 				aspxRequest.Method="POST";
-				if (UpdateDefinition.stopOperation)	return Exception;
+				if (UpdateDefinition.stopOperation)	return iSuccess;
 				stmReq=aspxRequest.GetRequestStream();
 				stmReq.Write(reqByte, 0, (int)len);
 
@@ -213,7 +213,7 @@ namespace Renlera.QP.Update.UpdateTransfer
 				//必须释放
 				reqByte = null;
 
-				if (UpdateDefinition.stopOperation)	return Exception;
+				if (UpdateDefinition.stopOperation)	return iSuccess;
 				HttpWebResponse aspxResponse=(HttpWebResponse)aspxRequest.GetResponse();
 				//HttpWebResponse超时设置对它不起作用
 				if (aspxResponse.StatusCode!=System.Net.HttpStatusCode.OK)
@@ -248,20 +248,20 @@ namespace Renlera.QP.Update.UpdateTransfer
 					Ex.Status == System.Net.WebExceptionStatus.ReceiveFailure ||
 					Ex.Status == System.Net.WebExceptionStatus.ServerProtocolViolation||
 					Ex.Status == System.Net.WebExceptionStatus.UnknownError)
-					Exception = Renlera.QP.Update.UpdateCommon.QPErrorDefinition.WebException.ERROR_WEB_RECEIVE;
+					iSuccess = Renlera.QP.Update.UpdateCommon.QPErrorDefinition.WebException.ERROR_WEB_RECEIVE;
 				else
-					Exception = Renlera.QP.Update.UpdateCommon.QPErrorDefinition.WebException.ERROR_WEB_SEND;
+					iSuccess = Renlera.QP.Update.UpdateCommon.QPErrorDefinition.WebException.ERROR_WEB_SEND;
 				ErrString = Ex.Message;
 			}
 			catch (System.FormatException Ex)
 			{
 				ErrString = Ex.Message;
-				Exception = Renlera.QP.Update.UpdateCommon.QPErrorDefinition.FormatException.ERROR_FILE_PROXY_HEAD_NUMBER;
+				iSuccess = Renlera.QP.Update.UpdateCommon.QPErrorDefinition.FormatException.ERROR_FILE_PROXY_HEAD_NUMBER;
 			}
 			catch (System.Exception Ex)
 			{
 				ErrString = Ex.Message;
-				Exception = Renlera.QP.Update.UpdateCommon.QPErrorDefinition.WebException.ERROR_WEB_SEND;
+				iSuccess = Renlera.QP.Update.UpdateCommon.QPErrorDefinition.WebException.ERROR_WEB_SEND;
 			}
 			finally
 			{
@@ -285,7 +285,7 @@ namespace Renlera.QP.Update.UpdateTransfer
 				{
 				}
 			}
-			return Exception;
+			return iSuccess;
 		}
 
 		/// <summary>
@@ -409,7 +409,7 @@ namespace Renlera.QP.Update.UpdateTransfer
 		public static int SendFile(Stream fileStream, HttpRequest Request, HttpResponse Response, 
 			ref string ErrString)
 		{
-			int Exception = 0;
+			int iSuccess = 0;
 			//文件总大小
 			if (fileStream == null || !fileStream.CanRead || !fileStream.CanSeek)
 				throw new IOException("This stream cann't read");
@@ -495,23 +495,23 @@ namespace Renlera.QP.Update.UpdateTransfer
 					resStream.Write(buffer, count, bytes);
 				    count+=bytes;
 				}
-				Exception = 0;
+				iSuccess = 0;
 			}
 			catch(System.Net.WebException Ex)
 			{
 				//这里出问题客户端又死掉了
 				ErrString = Ex.ToString();
-				Exception = QPErrorDefinition.WebException.Exception;
+				iSuccess = QPErrorDefinition.WebException.Exception;
 			}
 			catch(System.IO.IOException Ex)
 			{
 				ErrString = Ex.ToString();
-				Exception = QPErrorDefinition.FileException.IOException;
+				iSuccess = QPErrorDefinition.FileException.IOException;
 			}
 			catch(System.Exception Ex)
 			{
 				ErrString = Ex.ToString();
-				Exception = QPErrorDefinition.GeneralException.Exception;
+				iSuccess = QPErrorDefinition.GeneralException.Exception;
 			}
 			finally
 			{
@@ -524,7 +524,7 @@ namespace Renlera.QP.Update.UpdateTransfer
 				{
 				}
 			}
-			return Exception;
+			return iSuccess;
 		}
 
 		/// <summary>
@@ -538,25 +538,25 @@ namespace Renlera.QP.Update.UpdateTransfer
 		public static int SendFile(string fileName, HttpRequest Request, HttpResponse Response, 
 			ref string ErrString)
 		{
-			int Exception = 0;
+			int iSuccess = 0;
 			
 			FileStream localStream = null;
 			try
 			{
 				localStream = File.OpenRead(fileName);
-				Exception = SendFile(localStream, Request, Response, ref ErrString);
+				iSuccess = SendFile(localStream, Request, Response, ref ErrString);
 			}
 			catch(System.Exception Ex)
 			{
 				ErrString = Ex.ToString();
-				Exception = QPErrorDefinition.FileException.Exception;
+				iSuccess = QPErrorDefinition.FileException.Exception;
 			}
 			finally
 			{
 				if (localStream != null)
 					localStream.Close();
 			}
-			return Exception;
+			return iSuccess;
 		}
 
 		#endregion

@@ -34,17 +34,17 @@ namespace Renlera.QP.Update.UpdateTransfer
 		{
 			byte[] byteResponse=null;
 			strResponse="";
-			int Exception =0;
-			Exception = GetRequestFromHttp(strURL,strRequest,out byteResponse,ref ErrString);
-			if (Exception != 0 || byteResponse == null)
-				return Exception;
+			int iSuccess =0;
+			iSuccess = GetRequestFromHttp(strURL,strRequest,out byteResponse,ref ErrString);
+			if (iSuccess != 0 || byteResponse == null)
+				return iSuccess;
 			string strRes = System.Text.Encoding.Unicode.GetString(byteResponse,0,byteResponse.Length);
 			System.IO.StringReader reader = new System.IO.StringReader(strRes);
 			string myInput;
 			while ((myInput = reader.ReadLine()) != null)
 				strResponse=strResponse+myInput;
 			reader.Close();
-			return Exception;
+			return iSuccess;
 		}
 
 		#endregion
@@ -63,8 +63,8 @@ namespace Renlera.QP.Update.UpdateTransfer
 			Encoding specificEncoding=System.Text.Encoding.GetEncoding("gb2312");
 			byte[] byteRequest = specificEncoding.GetBytes(strRequest);
 			string contentType  = "application/x-www-form-urlencoded";
-			int Exception = GetRequestFromHttpBasic(strURL,byteRequest,contentType,out strResponse, ref ErrString);
-			return Exception;
+			int iSuccess = GetRequestFromHttpBasic(strURL,byteRequest,contentType,out strResponse, ref ErrString);
+			return iSuccess;
 		}
 
 		/// <summary>
@@ -78,7 +78,7 @@ namespace Renlera.QP.Update.UpdateTransfer
 		/// <returns>错误码</returns>
 		private static int GetRequestFromHttpBasic(string strURL, byte[] byteRequest, string contentType, out byte[] strResponse, ref string ErrString)
 		{
-			int Exception =0;
+			int iSuccess =0;
 			//设置传送变量
 			strResponse=null;
 			Stream stmReq=null;
@@ -138,9 +138,9 @@ namespace Renlera.QP.Update.UpdateTransfer
 					Ex.Status == System.Net.WebExceptionStatus.ReceiveFailure ||
 					Ex.Status == System.Net.WebExceptionStatus.ServerProtocolViolation||
 					Ex.Status == System.Net.WebExceptionStatus.UnknownError)
-					Exception = Renlera.QP.Update.UpdateCommon.QPErrorDefinition.WebException.ERROR_WEB_RECEIVE;
+					iSuccess = Renlera.QP.Update.UpdateCommon.QPErrorDefinition.WebException.ERROR_WEB_RECEIVE;
 				else
-					Exception = Renlera.QP.Update.UpdateCommon.QPErrorDefinition.WebException.ERROR_WEB_SEND;
+					iSuccess = Renlera.QP.Update.UpdateCommon.QPErrorDefinition.WebException.ERROR_WEB_SEND;
 				ErrString = Ex.Message;
 			}
 			catch (System.Exception Ex)
@@ -148,7 +148,7 @@ namespace Renlera.QP.Update.UpdateTransfer
 				//大多数情况时这个异常,有时可能出来ErrString为null
 				//这时候Ex.Message为空
 				ErrString = Ex.Message;
-				Exception = Renlera.QP.Update.UpdateCommon.QPErrorDefinition.WebException.ERROR_WEB_SEND;
+				iSuccess = Renlera.QP.Update.UpdateCommon.QPErrorDefinition.WebException.ERROR_WEB_SEND;
 			}
 			finally
 			{
@@ -171,7 +171,7 @@ namespace Renlera.QP.Update.UpdateTransfer
 				{
 				}
 			}
-			return Exception;
+			return iSuccess;
 		}
 
 		#region 用于从发送端收到字符串，作为返回端返回数据用
@@ -184,7 +184,7 @@ namespace Renlera.QP.Update.UpdateTransfer
 		/// <returns>错误码</returns>
 		public static int SendResponseToClient(string resultString, ref HttpResponse Response, ref string ErrString)
 		{
-			int Exception = 0;
+			int iSuccess = 0;
 			Response.ClearContent();
 
 			if(resultString == null)
@@ -207,14 +207,14 @@ namespace Renlera.QP.Update.UpdateTransfer
 			catch (System.Exception Ex)
 			{
 				ErrString = "SendResponseToClient" + Ex.ToString();
-				Exception = QPErrorDefinition.GeneralException.Exception;
+				iSuccess = QPErrorDefinition.GeneralException.Exception;
 			}
 			finally
 			{
 				if (output != null)
 					output.Close();
 			}
-			return Exception;
+			return iSuccess;
 		}
 		/// <summary>
 		/// 发送Http响应
@@ -225,7 +225,7 @@ namespace Renlera.QP.Update.UpdateTransfer
 		/// <returns>错误码</returns>
 		public static int SendResponseToClient(byte[] byteString, ref HttpResponse Response, ref string ErrString)
 		{
-			int Exception = 0;
+			int iSuccess = 0;
 			Response.ClearContent();
 			Response.AddHeader("Content-Encoding", "gb2312");
 			Response.ContentType="application/octet-stream";
@@ -242,14 +242,14 @@ namespace Renlera.QP.Update.UpdateTransfer
 			catch (System.Exception Ex)
 			{
 				ErrString = "SendResponseToClient" + Ex.ToString();
-				Exception = QPErrorDefinition.GeneralException.Exception;
+				iSuccess = QPErrorDefinition.GeneralException.Exception;
 			}
 			finally
 			{
 				if (output != null)
 					output.Close();
 			}
-			return Exception;
+			return iSuccess;
 		}
 
 		/// <summary>

@@ -30,12 +30,12 @@ namespace Renlera.QP.Update.UpdateTransfer
 				loginWeb += url;
 			else
 				loginWeb += "/" + url;
-			int Exception = HttpTransferDataTable.DownloadDataTable(loginWeb, strRequest, out dataTable, ref errString);
-			if (Exception != 0)
+			int iSuccess = HttpTransferDataTable.DownloadDataTable(loginWeb, strRequest, out dataTable, ref errString);
+			if (iSuccess != 0)
 			{
 				Logger.Error(errString);
 				errString = "无法从服务器端读取数据，请检查Web地址是否配置正确！";
-				return Exception;
+				return iSuccess;
 			}
 
 			//情况1
